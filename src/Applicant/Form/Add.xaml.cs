@@ -1,0 +1,314 @@
+using DevExpress.Xpf.Core;
+using DevExpress.Xpf.Grid;
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace ValreVio.Applicant.Form
+{
+    /// <summary>
+    /// 메인페이지에서 지원자 인력 추가 클릭
+    /// </summary>
+    public partial class Add : ThemedWindow
+    {
+        /// <summary>
+        /// Passed in by the caller and edited in place; the caller reads the changes after
+        /// DialogResult is true, so this window never makes a copy.
+        /// </summary>
+        public PersonalInfo _pInfo;
+        private string _filename;
+        string _fullPath;
+
+        public Add(PersonalInfo pInfo)
+        {
+            InitializeComponent();
+            _pInfo = pInfo;
+            GetData();
+        }
+
+
+        /// <summary>
+        /// Prefills the editable fields from the passed-in record. With a null record the form
+        /// opens empty, but saving it would then fail, because btnUpdate_Click reads _pInfo without
+        /// a null check.
+        /// </summary>
+        private void GetData()
+        {
+            if (_pInfo == null)
+                return;
+
+            txtTitle.Text              = _pInfo.jobTitle;
+            txtCategory1.Text          = _pInfo.jobcategory1;
+            txtCategory2.Text          = _pInfo.jobcategory2;
+            txtName.Text               = _pInfo.name;
+            // Zero and empty values leave the combo boxes unselected. EditValue then stays null,
+            // so the hover popup still opens and the save step skips the field.
+            if (!string.IsNullOrEmpty(_pInfo.phone))
+                txtPhone.Text = _pInfo.phone;
+            if (_pInfo.age != 0)
+                cbAge.Text = _pInfo.age.ToString();
+            if (!string.IsNullOrEmpty(_pInfo.gender))
+                cbGender.Text = _pInfo.gender ;
+            txtAddress.Text            = _pInfo.address;
+            if (!string.IsNullOrEmpty(_pInfo.education))
+                cbEducation.Text = _pInfo.education;
+            txtMajor.Text              = _pInfo.schoolMajor;
+            // The combo items are whole years from 1년 to 10년, so only an intCareer in that range
+            // matches an item. Save writes months, so a stored 24 would show as "24년" here.
+            if (_pInfo.intCareer != 0)
+                cbCareer.Text = _pInfo.intCareer.ToString() + "년";
+
+        }
+
+        private void btnUpdate_Click(object sender, RoutedEventArgs e)
+        {            
+            // Name and phone are the only required fields. Each validator only rejects a null
+            // value, so an empty string passes.
+            if (!txtName.DoValidate())
+                return;
+
+
+            if (!txtPhone.DoValidate())
+                return;
+        
+
+
+            string _name = txtName.Text.Trim();
+            // Dashes are stripped so "010-1234-5678" is stored as "01012345678". The same stripped
+            // value goes into the resume file name.
+            string _phone = txtPhone.Text.Trim().Replace("-", "");
+            string _jobTitle = _pInfo.jobTitle;
+            string _category1 = _pInfo.jobcategory1;
+            string _category2 = _pInfo.jobcategory2;
+            
+            _pInfo.name        = _name;
+            _pInfo.phone       = _phone;
+            _pInfo.photo       = "pack://application:,,,/DevExpress.Images.v21.2;component/DevAV/View/Customers_32x32.png";
+            _pInfo.gubun       = 2;
+            _pInfo.site        = "직접입력";
+            // Hand-entered applicants get a fixed photo, a gubun of 2 and a site of "직접입력", which
+            // marks them apart from imported ones.
+            _pInfo.registerdate = "";
+
+
+
+            string _age = "";
+            if (cbAge.EditValue != null)
+            {
+                _age = cbAge.EditText.ToString();
+                // Every age item is a numeric string, so Convert.ToInt32 cannot fail for a value
+                // chosen from the list.
+                _pInfo.age = Convert.ToInt32(_age);
+            }
+
+            string _gender = "";
+            if (cbGender.EditValue != null)
+            {
+                _gender = cbGender.EditText;
+                _pInfo.gender = _gender;
+                // intGender is written only for "남" (1) or "여" (2). For any other text it keeps
+                // its previous value.
+                if (_pInfo.gender == "남")
+                    _pInfo.intGender = 1;
+                else if (_pInfo.gender == "여")
+                    _pInfo.intGender = 2;
+            }
+
+
+            string _education = "";
+            if (cbEducation.EditValue != null)
+            {
+                _education = cbEducation.EditText;
+                _pInfo.graduation = _education;
+                // The chosen education level is written to both graduation and schoolGb.
+                _pInfo.schoolGb = _education; 
+            }
+
+
+            string _major = "";
+            // Blank text boxes leave the existing record value unchanged, so a field cleared by
+            // the user keeps its old value instead of being blanked.
+            if (!string.IsNullOrEmpty(txtMajor.Text))
+            {
+                _major = txtMajor.Text.Trim();
+                _pInfo.schoolMajor = _major;
+            }
+
+
+            string _careerInt = "";
+            if (cbCareer.EditValue != null)
+            {
+                // Strips "년" and converts years to months; "3년" becomes 36. GetCareerValue formats
+                // that month count.
+                _careerInt = cbCareer.EditText.Replace("년","");
+                _pInfo.intCareer = Convert.ToInt32(_careerInt) * 12;
+                _pInfo.career = _pInfo.GetCareerValue(_pInfo.intCareer);
+
+            }
+
+
+            string _hopeSalary = "";
+            if (cbSalary.EditValue != null)            
+            {
+                _hopeSalary = cbSalary.EditText;
+                _pInfo.hopeSalary = _hopeSalary;
+            }
+
+            
+
+            string _school = "";
+            if (!string.IsNullOrEmpty(txtSchool.Text))
+            {
+                _school = txtSchool.Text.Trim();
+                _pInfo.schoolName = _school;
+            }
+
+            string _address = "";
+            if (!string.IsNullOrEmpty(txtAddress.Text))
+            {
+                _address = txtAddress.Text.Trim();
+                _pInfo.address = _address;
+            }
+
+            // The button text doubles as state: the placeholder means no file was picked, and
+            // anything else is a name returned by the file dialog.
+            if (checkResume.Text.Trim() != "선택된 파일 없음")
+            {
+                // The target name is built from job title, name and stripped phone, e.g.
+                // 직접입력_<title>_<name>_01012345678.pdf. The same applicant and posting therefore
+                // always map to one file.
+                _filename = "직접입력_" + _jobTitle + "_" + _name + "_" + _phone + ".pdf";
+                string _folder = AppDomain.CurrentDomain.BaseDirectory + @"Resume\Direct";
+
+                // 이력서 폴더 만들기 (기존 폴더가 없으면 만들기)
+                Util u = new Util();
+                u.CreateDirectory(_folder);
+
+                _pInfo.resumeFileName = _filename;
+
+                try
+                {
+                    // A resume literally named "이력서.pdf" is recorded in resumeFileName but never
+                    // copied.
+                    if (checkResume.Text.Trim() != "이력서.pdf")
+                    {
+                        // File.Copy without overwrite throws if the target exists, so the old copy
+                        // is deleted first.
+                        if (System.IO.File.Exists(System.IO.Path.Combine(_folder, _filename)))  // Full Path 경로로 변경 
+                        {
+                            System.IO.File.Delete(System.IO.Path.Combine(_folder, _filename));
+                        }
+
+                        // If the chosen source file has vanished since it was picked, nothing is
+                        // copied, yet resumeFileName is still set.
+                        if (System.IO.File.Exists(System.IO.Path.Combine(_fullPath)))
+                        {
+                            System.IO.File.Copy(System.IO.Path.Combine(_fullPath), System.IO.Path.Combine(_folder, _filename));
+                        }
+                    }
+                }
+                catch (Exception ex)
+                {
+                    u.LogWrite(ex.ToString());
+                    // On a copy failure the window closes with false. _pInfo has already been
+                    // changed above, so the caller must ignore it.
+                    this.DialogResult = false;
+                    return;
+                }
+            }
+
+            // 수정: 인력정보(personalInfoItem) 업데이트 후 닫기
+            this.DialogResult = true;
+            this.Close();
+        }
+
+        // 이력서 파일 선택
+        private void btnResumeDown_Click(object sender, RoutedEventArgs e)
+        {
+            // A WinForms dialog is used; the filter only limits what is listed, so the extension
+            // is not enforced.
+            System.Windows.Forms.OpenFileDialog openFileDialog = new System.Windows.Forms.OpenFileDialog();
+            openFileDialog.Filter = "Pdf Files|*.pdf";
+            if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            {                
+                _fullPath = openFileDialog.FileName;
+                checkResume.Text = System.IO.Path.GetFileName(openFileDialog.FileName);
+            }
+        }
+
+        private void txtPhone_Validate(object sender, DevExpress.Xpf.Editors.ValidationEventArgs e)
+        {
+            if (e.Value == null)
+            {
+                e.IsValid = false;
+
+                e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
+                e.ErrorContent = "번호 입력해주세요";
+            }
+            else
+            {
+                e.IsValid = true;
+                e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.None;
+                e.ErrorContent = "";
+            }
+        }
+
+        private void txtName_Validate(object sender, DevExpress.Xpf.Editors.ValidationEventArgs e)
+        {
+            if (e.Value == null)
+            {
+                e.IsValid = false;
+
+                e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
+                e.ErrorContent = "이름을 입력해주세요";
+            }
+            else
+            {
+                e.IsValid = true;
+                e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.None;
+                e.ErrorContent = "";
+            }
+        }
+
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+
+        // 편집 박스 마우스 호버시 팝업 오픈
+        private void cbAge_MouseEnter(object sender, MouseEventArgs e)
+        {
+            // The list opens on hover only while nothing is selected, so a chosen value is not
+            // disturbed by passing the mouse over it.
+            if (cbAge.IsPopupOpen == false && cbAge.EditValue == null)
+                cbAge.IsPopupOpen = true;
+        }
+
+        private void cbGender_MouseEnter(object sender, MouseEventArgs e)
+        {
+            if (cbGender.IsPopupOpen == false && cbGender.EditValue == null)
+                cbGender.IsPopupOpen = true;
+        }
+
+        private void cbSalary_MouseEnter(object sender, MouseEventArgs e)
+        {
+            if (cbSalary.IsPopupOpen == false && cbSalary.EditValue == null)
+                cbSalary.IsPopupOpen = true;
+        }
+
+        private void cbEducation_MouseEnter(object sender, MouseEventArgs e)
+        {
+            if (cbEducation.IsPopupOpen == false && cbEducation.EditValue == null)
+                cbEducation.IsPopupOpen = true;
+        }
+
+        private void cbCareer_MouseEnter(object sender, MouseEventArgs e)
+        {
+            if (cbCareer.IsPopupOpen == false && cbCareer.EditValue == null)
+                cbCareer.IsPopupOpen = true;
+        }
+
+        
+    }
+}

@@ -1,0 +1,320 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using DevExpress.Mvvm;
+using System.Collections.ObjectModel;
+using DevExpress.Xpf.Core;
+using DevExpress.Data;
+using System.Runtime.CompilerServices;
+using System.Data;
+using ValreVio.Login;
+using ValreVio.Student;
+using ValreVio.AI;
+using ValreVio.Interview;
+
+namespace ValreVio.Student.Form
+{
+    public class StudentModel : ViewModelBase
+    {
+        public string schoolName { get; set; }
+
+        public ObservableCollection<Student> InterviewResultList { get; set; }
+
+        public StudentModel()
+        {
+            var list = GetData();
+            if(list == null)
+            {
+                InterviewResultList = null;
+            }
+            else
+            {
+                InterviewResultList = new ObservableCollection<Student>(list);
+            }
+            
+            
+        }
+
+        public List<Student> GetData()
+        {
+            List<Student> result = new List<Student>();
+
+            SqlHelper sql = SqlHelper.GetInstanceNewApp(true);
+            Student student = new Student();
+            string query = "";
+
+            // 매니저 관리자인 경우
+            if(student.SchoolCode == "")
+            {
+                query = "select m.mem_name as name,  a.idx as aidx, a.app_reg_date as date, a.app_type as type, m.idx as midx, m.mem_tel as phone, m.mem_email as email,  m.mem_pay as salary,  m.mem_education as education,  m.mem_address as address, m.mem_gender as gender , m.mem_age as age,  m.mem_ex_1 as school, m.mem_ex_2 as major,  m.mem_ex_3 as schoolNumber, r.repo_analysis as result, r.repo_process as process, f.file_save_name as photo, a.app_iv_stat as status from iv_member as m join iv_applier as a on a.mem_idx = m.idx join iv_report_result as r on a.idx = r.applier_idx join (select file_save_name,file_type,idx from  iv_file ) as f on a.file_idx_thumb = f.idx where (a.app_iv_stat != 5 or a.app_iv_stat != -1) and a.app_iv_stat > 3 and r.que_type = 'T' and f.file_type = 'A' and m.mem_ex_1 is not null and mem_ex_1 !=''  and mem_ex_1 in (select uni_code from iv_university where  uni_type!='B') order by  m.mem_ex_2";
+            }
+            else
+            {
+                query = "select m.mem_name as name,  a.idx as aidx, a.app_reg_date as date, a.app_type as type, m.idx as midx, m.mem_tel as phone, m.mem_email as email,  m.mem_pay as salary,  m.mem_education as education,  m.mem_address as address, m.mem_gender as gender , m.mem_age as age,  m.mem_ex_1 as school, m.mem_ex_2 as major,  m.mem_ex_3 as schoolNumber, r.repo_analysis as result, r.repo_process as process, f.file_save_name as photo, a.app_iv_stat as status from iv_member as m join iv_applier as a on a.mem_idx = m.idx join iv_report_result as r on a.idx = r.applier_idx join (select file_save_name,file_type,idx from  iv_file ) as f on a.file_idx_thumb = f.idx where (a.app_iv_stat != 5 or a.app_iv_stat != -1) and a.app_iv_stat > 3 and a.delyn = 'N' and r.que_type = 'T' and mem_ex_1 = " + student.SchoolCode.ToString() + " and f.file_type = 'A' order by  m.mem_ex_2  ";
+            }
+
+            DataTable table = sql.ExecuteDataTable(query);
+
+            DataTable schoolTable = null;
+            DataTable universityTable = null;
+
+            if (student.SchoolCode == "")
+            {
+                universityTable = sql.ExecuteDataTable("select idx, uni_name, uni_code, uni_major_code, uni_major  from iv_university WHERE uni_type not in ('B')");
+                schoolName = "하이버프인터뷰 매니저 관리자";
+            }
+            else
+            {
+               schoolTable = sql.ExecuteDataTable("select uni_name, idx, uni_major from iv_university where uni_code = " + student.SchoolCode.ToString());
+                schoolName = schoolTable.Rows[0]["uni_name"].ToString();
+            }
+            
+            if (table == null)
+            {
+                return null;
+            }
+
+            DataRow[] roww = null;
+            DataRow[] rr = null;
+            foreach (DataRow row in table.Rows)
+            {
+
+                
+
+                Student dt = new Student();
+
+                dt.aidx = row["aidx"].ToString();
+                dt.midx = row["midx"].ToString();
+                dt.age = row["age"].ToString();
+                dt.hopeSalary = row["salary"].ToString();
+                dt.gender = row["gender"].ToString();
+                if (row["process"].ToString() == "1")
+                {
+                    dt.ai_result ="발송전"; 
+                }
+                else if (row["process"].ToString() == "2")
+                {
+                    dt.ai_result = "보기";
+                    dt.ai_reporturl = "https://interview.tallerex.example/linkSchool?midx=" + dt.midx + "&aidx=" + dt.aidx;
+                }
+                else
+                {
+                    dt.ai_result = "미발행";
+                }
+
+                if (row["status"].ToString() == "4")
+                {
+                    dt.status = "A.I. 면접완료";
+                }
+                else if(row["status"].ToString() == "5")
+                {
+                    dt.status = "A.I. 분석불가";
+                }
+
+                dt.date = row["date"].ToString();
+                dt.name = row["name"].ToString();
+                dt.phone = row["phone"].ToString();
+                dt.schoolNumber = row["schoolNumber"].ToString();
+                dt.photo = row["photo"].ToString();
+                dt.education = row["education"].ToString();
+                dt.school = schoolName;
+
+                string[] split = dt.schoolNumber.Split("/");
+
+                if (student.SchoolCode == "")
+                {
+                    rr = universityTable.Select("uni_code = '" + row["school"]?.ToString() + "'");
+
+                    if(!string.IsNullOrEmpty(rr[0]["uni_major_code"].ToString()))
+                    {
+                        rr = universityTable.Select("idx = '" + row["major"]?.ToString() + "'");
+                        dt.major = rr[0]["uni_major"].ToString().Trim();
+                    }
+                    else if (!string.IsNullOrEmpty(dt.schoolNumber))
+                    {
+                        dt.major = split[0] + "학년" + split[1] + "반";
+                    }
+
+                    dt.searchMajor = rr[0]["uni_name"].ToString().Trim();
+                    dt.Mmajor = rr[0]["uni_name"].ToString().Trim();
+
+                }
+                else
+                {
+                    if (!string.IsNullOrEmpty(row["major"].ToString()))
+                    {
+                        roww = schoolTable.Select("idx = '" + row["major"].ToString() + "'");
+                        dt.major = roww[0]["uni_major"].ToString().Trim();
+                        dt.searchMajor = roww[0]["uni_major"].ToString().Trim();
+                        dt.Mmajor = roww[0]["uni_name"].ToString().Trim();
+                    }
+                    else if (!string.IsNullOrEmpty(dt.schoolNumber))
+                    {
+                        dt.major = split[0] + "학년" + split[1] + "반";
+                        dt.searchMajor = split[0] + "학년" + split[1] + "반";
+                    }
+                }
+              
+
+                dt.photo = "https://media.tallerex.example/" + row["photo"].ToString();
+
+                foreach (string item in row["result"].ToString().Replace("{", "").Replace("}", "").Split(','))
+                {
+                    // 감성 8개 타입
+                    if (item.Contains("activity"))
+                    {
+                        dt.activity = GetScore(item, "activity");
+                    }
+                    else if (item.Contains("alacrity"))
+                    {
+                        dt.alacrity = GetScore(item, "alacrity");
+                    }
+                    else if (item.Contains("stability"))
+                    {
+                        dt.stability = GetScore(item, "stability");
+                    }
+                    else if (item.Contains("willpower"))
+                    {
+                        dt.willpower = GetScore(item, "willpower");
+                    }
+                    else if (item.Contains("attraction"))
+                    {
+                        dt.attraction = GetScore(item, "attraction");
+                    }
+                    else if (item.Contains("affirmative"))
+                    {
+                        dt.affirmative = GetScore(item, "affirmative");
+                    }
+                    else if (item.Contains("reliability"))
+                    {
+                        dt.reliability = GetScore(item, "reliability");
+                    }
+                    else if (item.Contains("aggressiveness"))
+                    {
+                        dt.aggressiveness = GetScore(item, "aggressiveness");
+                    }
+                    else if (item.Contains("sum"))
+                    {
+                        dt.score = Math.Round(Convert.ToDouble(item.Split(':')[1]), 3).ToString();
+                    }
+                    else if (item.Contains("grade"))
+                    {
+                        dt.grade = item.Split(':')[1].Replace("\"", "");
+                    }
+                }
+
+                if (row["type"].ToString() == "M")
+                {
+                    dt.kind = "개인면접";
+                }
+                else if (row["type"].ToString() == "C")
+                {
+                    dt.kind = "기업면접";
+                }
+                else if (row["type"].ToString() == "A")
+                {
+                    dt.kind = "모의면접";
+                }
+
+                result.Add(dt);
+                
+            }
+
+            return result.OrderByDescending(x => x.date).ToList();
+        }
+
+
+        private double GetScore(string val, string keyword)
+        {
+            double result = 0;
+
+            if (val.Split(':').Length == 2)
+            {
+                double.TryParse(val.Split(':')[1].ToString().Replace("\"",""), out result);
+                result = result / 5;
+            }
+
+            return result;
+        }
+
+  
+    }
+
+    public class Student
+    {
+        public string SchoolCode
+        {
+            get { return Data.SchoolCode;  }
+        }
+
+        public string aidx { get; set; }
+
+        public string midx { get; set; }
+
+        public string date { get; set; }
+
+        public string school { get; set; }
+
+        public string schoolNumber { get; set; }
+
+        public string major { get; set; }
+
+        public string gender { get; set; }
+
+        public string kind { get; set; }
+
+        public string jobCategory { get; set; }
+
+        public string name { get; set; }
+
+        public string photo { get; set; }
+
+        public string age { get; set; }
+
+        public string phone { get; set; }
+
+        public string hopeSalary { get; set; }
+
+        public string education { get; set; }
+
+        public string score { get; set; }
+
+        public string grade { get; set; }
+
+        public string status { get; set; }
+
+
+        public string ai_result { get; set; }
+
+        public string ai_reporturl { get; set; }
+
+        public string fIdx { get; set; }
+
+        public string mainSchoolName { get; set; }
+
+        public string searchMajor { get; set; }
+
+        public string Mmajor { get; set; }
+
+        public double activity { get; set; }
+
+        public double alacrity { get; set; }
+
+        public double stability { get; set; }
+
+        public double willpower { get; set; }
+
+        public double attraction { get; set; }
+
+        public double affirmative { get; set; }
+
+        public double reliability { get; set; }
+
+        public double aggressiveness { get; set; }
+    }
+
+
+
+}
