@@ -6,7 +6,6 @@ using System.Data;
 using System.Windows.Data;
 using MySql.Data.MySqlClient;
 using Newtonsoft.Json.Linq;
-using ValreVio.Data;
 
 namespace ValreVio.Applicant
 {
@@ -40,7 +39,7 @@ namespace ValreVio.Applicant
         private List<Interviewee> GetData()
         {
             List<Interviewee> list = new List<Interviewee>();
-            // Used only for CompanyID, which reads Data.Data.CompanyID on every access.
+            // Used only for CompanyID, which reads Data.CompanyID on every access.
             Interviewee users = new Interviewee();
 
            
@@ -49,7 +48,7 @@ namespace ValreVio.Applicant
             string _query = "";            
             // The "manager" account sees applicants of every member with m_level 1. Any other
             // account sees only rows for its own company (c_idx).
-            if(Data.Data.UserID == "manager")
+            if(Data.UserID == "manager")
             {
                 _query = "                        " +
                     " select                                                    " +
@@ -148,7 +147,7 @@ namespace ValreVio.Applicant
 
                 // For managers both search columns hold the member name, so searching by "major"
                 // matches the company instead.
-                if(Data.Data.UserID == "manager")
+                if(Data.UserID == "manager")
                 {   
                    user.searchMajor     = row["m_name"].ToString();
                    user.schoolNameColumn = row["m_name"].ToString();
@@ -292,7 +291,7 @@ namespace ValreVio.Applicant
         /// <summary>
         /// Not stored per row. It always reads the current session's company id.
         /// </summary>
-        public string CompanyID { get { return Data.Data.CompanyID; } }         // 데이터셋
+        public string CompanyID { get { return Data.CompanyID; } }         // 데이터셋
         public string groupIdx { get; set; }
         public string apIdx { get; set; }      
         public string date { get; set; }                // 데이터셋

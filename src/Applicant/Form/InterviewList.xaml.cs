@@ -3,7 +3,6 @@ using DevExpress.Xpf.Core;
 using DevExpress.Xpf.DocumentViewer;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.PdfViewer;
-using ValreVio.Applicant.Workflow;
 using Microsoft.Web.WebView2.Core;
 using Newtonsoft.Json;
 using System;

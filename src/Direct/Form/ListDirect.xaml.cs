@@ -24,6 +24,7 @@ using DevExpress.Spreadsheet;
 using DevExpress.Xpf.WindowsUI;
 using System.Text.RegularExpressions;
 using ValreVio.Applicant.Form;
+using WaitIndicator = Interview.Default.WaitIndicator;
 
 namespace ValreVio.Direct.Form
 {

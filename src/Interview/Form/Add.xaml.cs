@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using UpdateFile;
 
 namespace ValreVio.Interview.Form
 {

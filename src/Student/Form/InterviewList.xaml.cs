@@ -1,7 +1,6 @@
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.Native;
 using DevExpress.Xpf.Grid;
-using InterviewApi;
 using Microsoft.Web.WebView2.Core;
 using System;
 using System.CodeDom.Compiler;

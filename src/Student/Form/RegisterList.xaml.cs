@@ -2,7 +2,6 @@ using DevExpress.Mvvm.Native;
 using DevExpress.Spreadsheet;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Grid;
-using InterviewApi;
 using ValreVio.Applicant;
 using Newtonsoft.Json;
 using System;

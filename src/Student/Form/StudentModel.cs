@@ -11,7 +11,6 @@ using System.Runtime.CompilerServices;
 using System.Data;
 using ValreVio.Login;
 using ValreVio.Student;
-using ValreVio.AI;
 using ValreVio.Interview;
 
 namespace ValreVio.Student.Form

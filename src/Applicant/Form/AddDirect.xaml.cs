@@ -1,5 +1,6 @@
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Grid;
+using MySql.Data.MySqlClient;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -10,7 +11,7 @@ namespace ValreVio.Applicant.Form
     /// <summary>
     /// 메인페이지에서 지원자 인력 추가 클릭
     /// </summary>
-    public partial class Add : ThemedWindow
+    public partial class AddDirect : ThemedWindow
     {
         /// <summary>
         /// Passed in by the caller and edited in place; the caller reads the changes after
@@ -20,11 +21,19 @@ namespace ValreVio.Applicant.Form
         private string _filename;
         string _fullPath;
 
-        public Add(PersonalInfo pInfo)
+        public AddDirect(PersonalInfo pInfo)
         {
             InitializeComponent();
             _pInfo = pInfo;
             GetData();
+        }
+
+        /// <summary>
+        /// 새 지원자 추가: 빈 정보로 열고 채용 공고를 직접 입력하게 한다
+        /// </summary>
+        public AddDirect() : this(new PersonalInfo())
+        {
+            txtTitle.IsReadOnly = false;
         }
 
 
@@ -78,7 +87,8 @@ namespace ValreVio.Applicant.Form
             // Dashes are stripped so "010-1234-5678" is stored as "01012345678". The same stripped
             // value goes into the resume file name.
             string _phone = txtPhone.Text.Trim().Replace("-", "");
-            string _jobTitle = _pInfo.jobTitle;
+            string _jobTitle = txtTitle.Text.Trim();
+            _pInfo.jobTitle = _jobTitle;
             string _category1 = _pInfo.jobcategory1;
             string _category2 = _pInfo.jobcategory2;
             
@@ -121,6 +131,7 @@ namespace ValreVio.Applicant.Form
             {
                 _education = cbEducation.EditText;
                 _pInfo.graduation = _education;
+                _pInfo.education = _education;
                 // The chosen education level is written to both graduation and schoolGb.
                 _pInfo.schoolGb = _education; 
             }
@@ -179,7 +190,7 @@ namespace ValreVio.Applicant.Form
                 // 직접입력_<title>_<name>_01012345678.pdf. The same applicant and posting therefore
                 // always map to one file.
                 _filename = "직접입력_" + _jobTitle + "_" + _name + "_" + _phone + ".pdf";
-                string _folder = AppDomain.CurrentDomain.BaseDirectory + @"Resume\Direct";
+                string _folder = new Util().GetFilePath("직접입력");
 
                 // 이력서 폴더 만들기 (기존 폴더가 없으면 만들기)
                 Util u = new Util();
@@ -218,9 +229,45 @@ namespace ValreVio.Applicant.Form
                 }
             }
 
+            // 저장: 새 지원자는 INSERT, 수정은 ap_idx + c_idx 로 UPDATE (경력은 년 단위 숫자로 저장)
+            if (SaveApplicant(string.IsNullOrEmpty(_pInfo.idx)) <= 0)
+            {
+                ThemedMessageBox.Show("cylerio 인터뷰", "지원자 정보를 저장하지 못했습니다.", MessageBoxButton.OK);
+                return;
+            }
+
             // 수정: 인력정보(personalInfoItem) 업데이트 후 닫기
             this.DialogResult = true;
             this.Close();
+        }
+
+        private int SaveApplicant(bool isNew)
+        {
+            string sql = isNew
+                ? "insert into applicant_direct(ap_site, ap_title, ap_name, ap_phone, ap_age, ap_gender, ap_career, ap_major, ap_education, " +
+                  "ap_address, ap_hope_salary, ap_school, ap_status, ap_resume, date, c_idx) " +
+                  "values ('직접입력', @title, @name, @phone, @age, @gender, @career, @major, @education, " +
+                  "@address, @salary, @school, '발송전', @resume, @date, @c_idx)"
+                : "update applicant_direct set ap_title = @title, ap_name = @name, ap_phone = @phone, ap_age = @age, ap_gender = @gender, " +
+                  "ap_career = @career, ap_major = @major, ap_education = @education, ap_address = @address, ap_hope_salary = @salary, " +
+                  "ap_school = @school, ap_resume = @resume where ap_idx = @idx and c_idx = @c_idx";
+
+            return SqlHelper.GetInstance().ExecuteNonQuery(sql,
+                new MySqlParameter("@title", _pInfo.jobTitle ?? ""),
+                new MySqlParameter("@name", _pInfo.name ?? ""),
+                new MySqlParameter("@phone", _pInfo.phone ?? ""),
+                new MySqlParameter("@age", _pInfo.age == 0 ? "" : _pInfo.age.ToString()),
+                new MySqlParameter("@gender", _pInfo.gender ?? ""),
+                new MySqlParameter("@career", (_pInfo.career ?? "").Replace("년", "")),
+                new MySqlParameter("@major", _pInfo.schoolMajor ?? ""),
+                new MySqlParameter("@education", _pInfo.education ?? ""),
+                new MySqlParameter("@address", _pInfo.address ?? ""),
+                new MySqlParameter("@salary", _pInfo.hopeSalary ?? ""),
+                new MySqlParameter("@school", _pInfo.schoolName ?? ""),
+                new MySqlParameter("@resume", _pInfo.resumeFileName ?? ""),
+                new MySqlParameter("@date", DateTime.Now),
+                new MySqlParameter("@idx", _pInfo.idx ?? ""),
+                new MySqlParameter("@c_idx", Data.CompanyID));
         }
 
         // 이력서 파일 선택
