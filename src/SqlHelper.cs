@@ -43,7 +43,7 @@ namespace ValreVio
         {
             try
             {
-                using (MySqlConnection conn = new MySqlConnection(_connectionString))
+                using (MySqlConnection conn = CreateConnection())
                 using (MySqlCommand cmd = CreateCommand(conn, sql, parameters))
                 using (MySqlDataAdapter adapter = new MySqlDataAdapter(cmd))
                 {
@@ -66,7 +66,7 @@ namespace ValreVio
         {
             try
             {
-                using (MySqlConnection conn = new MySqlConnection(_connectionString))
+                using (MySqlConnection conn = CreateConnection())
                 using (MySqlCommand cmd = CreateCommand(conn, sql, parameters))
                 {
                     conn.Open();
@@ -87,7 +87,7 @@ namespace ValreVio
         {
             try
             {
-                using (MySqlConnection conn = new MySqlConnection(_connectionString))
+                using (MySqlConnection conn = CreateConnection())
                 using (MySqlCommand cmd = CreateCommand(conn, sql, parameters))
                 {
                     conn.Open();
@@ -121,7 +121,7 @@ namespace ValreVio
         {
             try
             {
-                using (MySqlConnection conn = new MySqlConnection(_connectionString))
+                using (MySqlConnection conn = CreateConnection())
                 using (MySqlCommand cmd = CreateCommand(conn, sql, parameters))
                 {
                     conn.Open();
@@ -149,6 +149,17 @@ namespace ValreVio
             }
 
             return 0;
+        }
+
+        private MySqlConnection CreateConnection()
+        {
+            // 연결 문자열이 없으면 기본값(localhost)으로 붙지 않도록 실패시킨다
+            if (string.IsNullOrEmpty(_connectionString))
+            {
+                throw new InvalidOperationException("연결 문자열이 없습니다.");
+            }
+
+            return new MySqlConnection(_connectionString);
         }
 
         private static MySqlCommand CreateCommand(MySqlConnection conn, string sql, MySqlParameter[] parameters)

@@ -6,9 +6,9 @@ using System.Windows.Controls;
 namespace InterviewUpdate
 {
     /// <summary>
-    /// 업데이트를 받을 프로그램 정보 (Account 가 구현한다)
+    /// 업데이트 확인에 필요한 정보. WPF 형식이 없어서 WPF 없는 곳(테스트)에서도 구현할 수 있다.
     /// </summary>
-    public interface IUpdate
+    public interface IUpdateInfo
     {
         /// <summary>
         /// 사용자에게 보이는 프로그램 이름
@@ -25,16 +25,22 @@ namespace InterviewUpdate
         /// </summary>
         Assembly ApplicationAssembly { get; }
 
+        /// <summary>
+        /// 업데이트 XML 위치 (http, https, file)
+        /// </summary>
+        Uri UpdateXmlLocation { get; }
+    }
+
+    /// <summary>
+    /// 업데이트를 받을 프로그램 (Account 가 구현한다)
+    /// </summary>
+    public interface IUpdate : IUpdateInfo
+    {
         Image ApplicationIcon { get; }
 
         /// <summary>
         /// 업데이트 확인 창의 owner
         /// </summary>
         Window Context { get; }
-
-        /// <summary>
-        /// 업데이트 XML 위치 (http, https, file)
-        /// </summary>
-        Uri UpdateXmlLocation { get; }
     }
 }

@@ -23,7 +23,8 @@ namespace InterviewUpdate
     ///   &lt;/update&gt;
     /// &lt;/updates&gt;
     /// </code>
-    /// IsUpdate 는 WPF 형식을 쓰지 않는다 (WPF 없는 테스트에서도 실행된다).
+    /// 생성자는 IUpdateInfo 를 받는다: Account(IUpdate)를 그대로 넘기고, WPF 없는 테스트는 IUpdateInfo 만 구현한다.
+    /// IsUpdate 는 WPF 형식을 쓰지 않는다. DoUpdate 는 IUpdate.Context 를 창 owner 로 쓴다.
     /// </summary>
     public class Updater
     {
@@ -31,14 +32,14 @@ namespace InterviewUpdate
 
         private static readonly HttpClient _http = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
 
-        private readonly IUpdate _app;
+        private readonly IUpdateInfo _app;
 
         // IsUpdate 가 찾은 새 버전 (없으면 null)
         private UpdateInfo _update;
 
         private bool _checked;
 
-        public Updater(IUpdate app)
+        public Updater(IUpdateInfo app)
         {
             _app = app;
         }
@@ -89,7 +90,8 @@ namespace InterviewUpdate
                 return;
             }
 
-            Window owner = _app.Context;
+            IUpdate updatable = _app as IUpdate;
+            Window owner = updatable == null ? null : updatable.Context;
             string current = Normalize(_app.ApplicationAssembly.GetName().Version).ToString();
             string question = "새 버전(" + _update.Version + ")이 있습니다. (현재 버전 " + current + ")\n\n" +
                               "지금 업데이트하시겠습니까?";

@@ -36,6 +36,7 @@ namespace ValreVio.Applicant.Form
         public InterviewList()
         {
             InitializeComponent();
+            this.DataContext = new ApplicantModel();
 
             GetCouponData();
 

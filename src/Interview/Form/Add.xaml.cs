@@ -136,7 +136,7 @@ namespace ValreVio.Interview.Form
                 // Cuts at the character before '(' so the separating space is dropped as well, for
                 // example "인사총무 (1)" gives "인사총무". This assumes the space is there.
                 category = category.Substring(0, (category.IndexOf('(') - 1));
-                var resultMsg = ThemedMessageBox.Show(category + " 에 해당하는 모든 인터뷰가 삭제됩니다. 삭제하시겠습니까?", "하이버프인터뷰 매니저", MessageBoxButton.YesNo);
+                var resultMsg = ThemedMessageBox.Show("하이버프인터뷰 매니저", category + " 에 해당하는 모든 인터뷰가 삭제됩니다. 삭제하시겠습니까?", MessageBoxButton.YesNo);
 
                 // 모두 다 삭제하시겠습니까?
                 if (resultMsg == MessageBoxResult.Yes)
@@ -146,7 +146,7 @@ namespace ValreVio.Interview.Form
             }
             else
             {
-                var resultMsg = ThemedMessageBox.Show(category + " 를 삭제하시겠습니까?", "하이버프인터뷰 매니저", MessageBoxButton.YesNo);
+                var resultMsg = ThemedMessageBox.Show("하이버프인터뷰 매니저", category + " 를 삭제하시겠습니까?", MessageBoxButton.YesNo);
 
                 // 삭제하시겠습니까?
                 if (resultMsg == MessageBoxResult.Yes)
@@ -195,12 +195,12 @@ namespace ValreVio.Interview.Form
 
             if (string.IsNullOrEmpty(txtTitle.Text.Trim()))
             {
-                ThemedMessageBox.Show("인터뷰 제목을 입력해 주세요", "하이버프인터뷰 매니저", MessageBoxButton.OK);
+                ThemedMessageBox.Show("하이버프인터뷰 매니저", "인터뷰 제목을 입력해 주세요", MessageBoxButton.OK);
                 return;
             }
             else if(drv == null)
             {
-                ThemedMessageBox.Show("인터뷰 분류를 선택해 주세요", "하이버프인터뷰 매니저", MessageBoxButton.OK);
+                ThemedMessageBox.Show("하이버프인터뷰 매니저", "인터뷰 분류를 선택해 주세요", MessageBoxButton.OK);
                 return;
             }
             
@@ -234,7 +234,7 @@ namespace ValreVio.Interview.Form
                 // empty string before the insert.
                 if (txtCategory.Text == "")
                 {
-                    ThemedMessageBox.Show("카테고리를 입력해주세요.", "하이버프인터뷰 매니저", MessageBoxButton.OK);
+                    ThemedMessageBox.Show("하이버프인터뷰 매니저", "카테고리를 입력해주세요.", MessageBoxButton.OK);
                     return;
                 }
 

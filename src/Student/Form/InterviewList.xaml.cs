@@ -20,6 +20,7 @@ namespace ValreVio.Student.Form
         public InterviewList()
         {
             InitializeComponent();
+            this.DataContext = new StudentModel();
 
             if (Data.UserID == "manager")
             {
