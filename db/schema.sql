@@ -343,4 +343,4 @@ CREATE TABLE IF NOT EXISTS config_again_request (
 -- Seed row. Every list leaves uni_type 'B' out; Register takes MAX(uni_code)+1
 -- and fails on an empty table.
 INSERT IGNORE INTO iv_university (idx, uni_name, uni_code, uni_url, uni_type, delyn, uni_template)
-VALUES (1, '관리자', 1000, 'manager', 'B', 'N', 0);
+VALUES (1, '기본', 1000, '', 'B', 'N', 0);
