@@ -9,7 +9,7 @@ namespace ValreVio
     /// MySQL 접근 도우미. GetInstance 는 MAIN(회사/지원자) DB, GetInstanceNewApp 은 APP(학교/질문) DB.
     /// 연결 문자열은 App.config 의 connectionStrings(MAIN, APP)에서 읽는다.
     /// 매 호출마다 연결을 열고 닫으며(풀링), ';' 로 나눈 여러 문장도 한 번에 실행된다.
-    /// 실패하면 예외를 던지지 않고 Util.LogWrite 로 남긴 뒤 실패 값을 돌려준다.
+    /// 실행이 실패하면 예외를 던지지 않고 Util.LogWrite 로 남긴 뒤 실패 값을 돌려준다.
     /// </summary>
     public class SqlHelper
     {
@@ -85,39 +85,22 @@ namespace ValreVio
         /// </summary>
         public string ExecuteReader(string sql, params MySqlParameter[] parameters)
         {
-            try
-            {
-                using (MySqlConnection conn = CreateConnection())
-                using (MySqlCommand cmd = CreateCommand(conn, sql, parameters))
-                {
-                    conn.Open();
-                    using (MySqlDataReader reader = cmd.ExecuteReader())
-                    {
-                        do
-                        {
-                            if (reader.FieldCount > 0 && reader.Read())
-                            {
-                                object value = reader.GetValue(0);
-                                return value == null || value == DBNull.Value ? "" : value.ToString();
-                            }
-                        }
-                        while (reader.NextResult());
-                    }
-                }
-            }
-            catch (Exception ex)
-            {
-                WriteError("ExecuteReader", sql, ex);
-            }
-
-            return "";
+            object value = FirstValue("ExecuteReader", sql, parameters);
+            return value == null ? "" : value.ToString();
         }
 
         /// <summary>
         /// 값(NULL 아님)이 있는 첫 결과 집합의 첫 행, 첫 열을 int 로.
-        /// "insert ...; SELECT LAST_INSERT_ID();" 이면 새 키(ulong)를 돌려준다. 없거나 실패하면 0.
+        /// "insert ...; SELECT LAST_INSERT_ID();" 이면 새 키를 돌려준다. 없거나 실패하면 0.
         /// </summary>
         public int ExecuteScalar(string sql, params MySqlParameter[] parameters)
+        {
+            object value = FirstValue("ExecuteScalar", sql, parameters);
+            return value == null ? 0 : Convert.ToInt32(value);
+        }
+
+        // 여러 문장 중 값이 있는 첫 결과의 첫 칸 (없으면 null)
+        private object FirstValue(string method, string sql, MySqlParameter[] parameters)
         {
             try
             {
@@ -129,14 +112,9 @@ namespace ValreVio
                     {
                         do
                         {
-                            if (reader.FieldCount > 0 && reader.Read())
+                            if (reader.FieldCount > 0 && reader.Read() && !reader.IsDBNull(0))
                             {
-                                object value = reader.GetValue(0);
-                                if (value != null && value != DBNull.Value)
-                                {
-                                    // long, ulong, decimal, string 모두 IConvertible 로 변환된다
-                                    return Convert.ToInt32(value);
-                                }
+                                return reader.GetValue(0);
                             }
                         }
                         while (reader.NextResult());
@@ -145,59 +123,27 @@ namespace ValreVio
             }
             catch (Exception ex)
             {
-                WriteError("ExecuteScalar", sql, ex);
+                WriteError(method, sql, ex);
             }
 
-            return 0;
+            return null;
         }
 
         private MySqlConnection CreateConnection()
         {
-            // 연결 문자열이 없으면 기본값(localhost)으로 붙지 않도록 실패시킨다
-            if (string.IsNullOrEmpty(_connectionString))
-            {
-                throw new InvalidOperationException("연결 문자열이 없습니다.");
-            }
-
             return new MySqlConnection(_connectionString);
         }
 
         private static MySqlCommand CreateCommand(MySqlConnection conn, string sql, MySqlParameter[] parameters)
         {
             MySqlCommand cmd = new MySqlCommand(sql, conn);
-            if (parameters != null)
-            {
-                foreach (MySqlParameter p in parameters)
-                {
-                    if (p != null)
-                    {
-                        cmd.Parameters.Add(p);
-                    }
-                }
-            }
-
+            cmd.Parameters.AddRange(parameters);
             return cmd;
         }
 
         private static string GetConnectionString(string name)
         {
-            // 설정이 없거나 읽을 수 없으면 null: 이후 각 실행이 실패 값을 돌려주고 로그를 남긴다
-            try
-            {
-                ConnectionStringSettings settings = ConfigurationManager.ConnectionStrings[name];
-                if (settings != null)
-                {
-                    return settings.ConnectionString;
-                }
-
-                new Util().LogWrite("SqlHelper: App.config 에 연결 문자열 '" + name + "' 이 없습니다.");
-            }
-            catch (ConfigurationErrorsException ex)
-            {
-                new Util().LogWrite("SqlHelper: App.config 를 읽지 못했습니다. " + ex.Message);
-            }
-
-            return null;
+            return ConfigurationManager.ConnectionStrings[name].ConnectionString;
         }
 
         private static void WriteError(string method, string sql, Exception ex)

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Net;
 using System.Net.Http;
 using System.Net.NetworkInformation;
 using System.Security.Cryptography;
@@ -75,42 +73,11 @@ namespace ValreVio
         }
 
         /// <summary>
-        /// 게이트웨이가 있는 켜진 네트워크 어댑터가 있으면 true
+        /// 사용할 수 있는 네트워크가 있으면 true
         /// </summary>
         public bool IsInternetConnected()
         {
-            try
-            {
-                if (!NetworkInterface.GetIsNetworkAvailable())
-                {
-                    return false;
-                }
-
-                foreach (NetworkInterface ni in NetworkInterface.GetAllNetworkInterfaces())
-                {
-                    if (ni.OperationalStatus != OperationalStatus.Up ||
-                        ni.NetworkInterfaceType == NetworkInterfaceType.Loopback ||
-                        ni.NetworkInterfaceType == NetworkInterfaceType.Tunnel)
-                    {
-                        continue;
-                    }
-
-                    foreach (GatewayIPAddressInformation gateway in ni.GetIPProperties().GatewayAddresses)
-                    {
-                        IPAddress address = gateway.Address;
-                        if (!address.Equals(IPAddress.Any) && !address.Equals(IPAddress.IPv6Any))
-                        {
-                            return true;
-                        }
-                    }
-                }
-            }
-            catch (Exception ex)
-            {
-                LogWrite("IsInternetConnected: " + ex.Message);
-            }
-
-            return false;
+            return NetworkInterface.GetIsNetworkAvailable();
         }
 
         /// <summary>
@@ -136,7 +103,7 @@ namespace ValreVio
             }
             else
             {
-                folder = ToFolderName(name);
+                folder = CheckFileName(name);
             }
 
             string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resume", folder);
@@ -295,20 +262,6 @@ namespace ValreVio
             {
                 LogWrite("UploadFile: " + ex.Message + " (" + localFile + ", key=" + key + ")");
             }
-        }
-
-        // 사이트 이름을 폴더 이름으로 (쓸 수 없는 문자는 '-')
-        private string ToFolderName(string site)
-        {
-            string name = CheckFileName(site);
-            foreach (char c in Path.GetInvalidFileNameChars().Concat(new[] { '?', '"' }))
-            {
-                name = name.Replace(c, '-');
-            }
-
-            name = name.Trim().TrimEnd('.');
-
-            return name;
         }
     }
 }
