@@ -1,0 +1,58 @@
+using System;
+using System.Linq;
+using ValreVio.Student.Form;
+using Xunit;
+
+namespace ValreVio.Tests
+{
+    public class StudentModelTests
+    {
+        [Theory]
+        [InlineData(true)]   // school account: Data.SchoolCode = its uni_code
+        [InlineData(false)]  // manager: Data.SchoolCode ""
+        public void Interview_list_shows_finished_interviews_with_major_status_and_scores(bool asSchool)
+        {
+            var app = SqlHelper.GetInstanceNewApp(true);
+            int code = Random.Shared.Next(100000000, 2000000000);
+            string uniName = "테스트대학교" + code;
+            string insertUni = "insert into iv_university (uni_name, uni_code, uni_major_code, uni_major, uni_type) values ('" + uniName + "', " + code + ", {0}, '{1}', 'U'); SELECT LAST_INSERT_ID();";
+            app.ExecuteScalar(string.Format(insertUni, 1, "경영학과"));
+            int major = app.ExecuteScalar(string.Format(insertUni, 2, "컴퓨터공학과"));
+            int file = app.ExecuteScalar("insert into iv_file (file_save_name, file_type) values ('thumb/a.jpg', 'A'); SELECT LAST_INSERT_ID();");
+            int member = app.ExecuteScalar("insert into iv_member (mem_name, mem_ex_1, mem_ex_2, mem_ex_3) values ('홍길동', '" + code + "', '" + major + "', '3/2'); SELECT LAST_INSERT_ID();");
+            string insertApplier = "insert into iv_applier (mem_idx, app_reg_date, app_type, app_iv_stat, file_idx_thumb, delyn) values (" + member + ", now(), 'M', {0}, " + file + ", 'N'); SELECT LAST_INSERT_ID();";
+            int done = app.ExecuteScalar(string.Format(insertApplier, 4));
+            int notDone = app.ExecuteScalar(string.Format(insertApplier, 3));
+            string insertReport = "insert into iv_report_result (applier_idx, que_type, repo_analysis, repo_process) values ({0}, 'T', '{{\"activity\":\"4.5\",\"sum\":\"77.1234\",\"grade\":\"B\"}}', 2)";
+            app.ExecuteNonQuery(string.Format(insertReport, done));
+            app.ExecuteNonQuery(string.Format(insertReport, notDone));
+            try
+            {
+                Data.SchoolCode = asSchool ? code.ToString() : "";
+                var model = new StudentModel();
+
+                Assert.Equal(asSchool ? uniName : "하이버프인터뷰 매니저 관리자", model.schoolName);
+                Assert.DoesNotContain(model.InterviewResultList, s => s.aidx == notDone.ToString());
+                var row = Assert.Single(model.InterviewResultList, s => s.aidx == done.ToString());
+                Assert.Equal("홍길동", row.name);
+                Assert.Equal("컴퓨터공학과", row.major);
+                Assert.Equal(uniName, row.Mmajor);
+                Assert.Equal("A.I. 면접완료", row.status);
+                Assert.Equal("보기", row.ai_result);
+                Assert.Equal("https://interview.tallerex.example/linkSchool?midx=" + member + "&aidx=" + done, row.ai_reporturl);
+                Assert.Equal(0.9, row.activity, 6);
+                Assert.Equal("77.123", row.score);
+                Assert.Equal("B", row.grade);
+            }
+            finally
+            {
+                Data.SchoolCode = null;
+                app.ExecuteNonQuery("delete from iv_report_result where applier_idx in (" + done + "," + notDone + ")");
+                app.ExecuteNonQuery("delete from iv_applier where idx in (" + done + "," + notDone + ")");
+                app.ExecuteNonQuery("delete from iv_member where idx = " + member);
+                app.ExecuteNonQuery("delete from iv_file where idx = " + file);
+                app.ExecuteNonQuery("delete from iv_university where uni_code = " + code);
+            }
+        }
+    }
+}
