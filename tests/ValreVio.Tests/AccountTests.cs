@@ -16,6 +16,7 @@ namespace ValreVio.Tests
         // What Account.Login(id, pwd) does with the member row, up to its "pwd == ps" check.
         private static string StoredPassword(string id, out string companyId)
         {
+            // Account's own query (given SQL)
             string query = "select c_idx, m_pwd from member where m_id='" + MySqlHelper.EscapeString(id) + "'  and m_level = 1";
             companyId = "";
             string ps = "";
@@ -72,16 +73,16 @@ namespace ValreVio.Tests
                 Data.CompanyID = "4242";
                 new Util().SetLogout();
 
-                string stamped = "select count(*) from login_log where logout_date is not null and idx = ";
-                Assert.Equal(1, sql.ExecuteScalar(stamped + last));
-                Assert.Equal(0, sql.ExecuteScalar(stamped + older));
-                Assert.Equal(0, sql.ExecuteScalar(stamped + other));
+                string stamped = "select count(*) from login_log where logout_date is not null and idx = @idx";
+                Assert.Equal(1, sql.ExecuteScalar(stamped, new MySqlParameter("@idx", last)));
+                Assert.Equal(0, sql.ExecuteScalar(stamped, new MySqlParameter("@idx", older)));
+                Assert.Equal(0, sql.ExecuteScalar(stamped, new MySqlParameter("@idx", other)));
             }
             finally
             {
                 Data.UserID = null;
                 Data.CompanyID = null;
-                sql.ExecuteNonQuery("delete from login_log where idx in (" + older + "," + last + "," + other + ")");
+                sql.ExecuteNonQuery("delete from login_log where m_id in (@id, @other)", new MySqlParameter("@id", id), new MySqlParameter("@other", id + "x"));
             }
         }
     }

@@ -58,7 +58,7 @@ namespace ValreVio.Tests
             }
             finally
             {
-                App.ExecuteNonQuery("delete from iv_job_category where idx in (" + string.Join(",", ids) + ")");
+                App.ExecuteNonQuery("delete from iv_job_category where find_in_set(idx, @ids)", new MySqlParameter("@ids", string.Join(",", ids)));
                 foreach (DataRow r in old466.Rows)
                 {
                     Add(466, Convert.ToInt32(r["job_depth_1"]), r["job_depth_2"] as int?, r["job_depth_3"] as int?,

@@ -15,8 +15,8 @@ namespace ValreVio.Tests
                 new MySqlParameter("@id", "batch-test"));
 
             Assert.True(key > 0);
-            Assert.Equal("batch-test", helper.ExecuteReader("select m_id from login_log where idx = " + key));
-            helper.ExecuteNonQuery("delete from login_log where idx = " + key);
+            Assert.Equal("batch-test", helper.ExecuteReader("select m_id from login_log where idx = @idx", new MySqlParameter("@idx", key)));
+            helper.ExecuteNonQuery("delete from login_log where idx = @idx", new MySqlParameter("@idx", key));
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using MySql.Data.MySqlClient;
 using ValreVio.Student.Form;
 using Xunit;
 
@@ -15,17 +16,18 @@ namespace ValreVio.Tests
             var app = SqlHelper.GetInstanceNewApp(true);
             int code = Random.Shared.Next(100000000, 2000000000);
             string uniName = "테스트대학교" + code;
-            string insertUni = "insert into iv_university (uni_name, uni_code, uni_major_code, uni_major, uni_type) values ('" + uniName + "', " + code + ", {0}, '{1}', 'U'); SELECT LAST_INSERT_ID();";
-            app.ExecuteScalar(string.Format(insertUni, 1, "경영학과"));
-            int major = app.ExecuteScalar(string.Format(insertUni, 2, "컴퓨터공학과"));
+            string insertUni = "insert into iv_university (uni_name, uni_code, uni_major_code, uni_major, uni_type) values (@name, @code, @majorCode, @major, 'U'); SELECT LAST_INSERT_ID();";
+            app.ExecuteScalar(insertUni, P("@name", uniName), P("@code", code), P("@majorCode", 1), P("@major", "경영학과"));
+            int major = app.ExecuteScalar(insertUni, P("@name", uniName), P("@code", code), P("@majorCode", 2), P("@major", "컴퓨터공학과"));
             int file = app.ExecuteScalar("insert into iv_file (file_save_name, file_type) values ('thumb/a.jpg', 'A'); SELECT LAST_INSERT_ID();");
-            int member = app.ExecuteScalar("insert into iv_member (mem_name, mem_ex_1, mem_ex_2, mem_ex_3) values ('홍길동', '" + code + "', '" + major + "', '3/2'); SELECT LAST_INSERT_ID();");
-            string insertApplier = "insert into iv_applier (mem_idx, app_reg_date, app_type, app_iv_stat, file_idx_thumb, delyn) values (" + member + ", now(), 'M', {0}, " + file + ", 'N'); SELECT LAST_INSERT_ID();";
-            int done = app.ExecuteScalar(string.Format(insertApplier, 4));
-            int notDone = app.ExecuteScalar(string.Format(insertApplier, 3));
-            string insertReport = "insert into iv_report_result (applier_idx, que_type, repo_analysis, repo_process) values ({0}, 'T', '{{\"activity\":\"4.5\",\"sum\":\"77.1234\",\"grade\":\"B\"}}', 2)";
-            app.ExecuteNonQuery(string.Format(insertReport, done));
-            app.ExecuteNonQuery(string.Format(insertReport, notDone));
+            int member = app.ExecuteScalar("insert into iv_member (mem_name, mem_ex_1, mem_ex_2, mem_ex_3) values ('홍길동', @code, @major, '3/2'); SELECT LAST_INSERT_ID();",
+                P("@code", code.ToString()), P("@major", major.ToString()));
+            string insertApplier = "insert into iv_applier (mem_idx, app_reg_date, app_type, app_iv_stat, file_idx_thumb, delyn) values (@member, now(), 'M', @stat, @file, 'N'); SELECT LAST_INSERT_ID();";
+            int done = app.ExecuteScalar(insertApplier, P("@member", member), P("@stat", 4), P("@file", file));
+            int notDone = app.ExecuteScalar(insertApplier, P("@member", member), P("@stat", 3), P("@file", file));
+            string insertReport = "insert into iv_report_result (applier_idx, que_type, repo_analysis, repo_process) values (@applier, 'T', '{\"activity\":\"4.5\",\"sum\":77.1234,\"grade\":\"B\"}', 2)";
+            app.ExecuteNonQuery(insertReport, P("@applier", done));
+            app.ExecuteNonQuery(insertReport, P("@applier", notDone));
             try
             {
                 Data.SchoolCode = asSchool ? code.ToString() : "";
@@ -47,12 +49,17 @@ namespace ValreVio.Tests
             finally
             {
                 Data.SchoolCode = null;
-                app.ExecuteNonQuery("delete from iv_report_result where applier_idx in (" + done + "," + notDone + ")");
-                app.ExecuteNonQuery("delete from iv_applier where idx in (" + done + "," + notDone + ")");
-                app.ExecuteNonQuery("delete from iv_member where idx = " + member);
-                app.ExecuteNonQuery("delete from iv_file where idx = " + file);
-                app.ExecuteNonQuery("delete from iv_university where uni_code = " + code);
+                app.ExecuteNonQuery("delete from iv_report_result where applier_idx in (@done, @notDone)", P("@done", done), P("@notDone", notDone));
+                app.ExecuteNonQuery("delete from iv_applier where idx in (@done, @notDone)", P("@done", done), P("@notDone", notDone));
+                app.ExecuteNonQuery("delete from iv_member where idx = @member", P("@member", member));
+                app.ExecuteNonQuery("delete from iv_file where idx = @file", P("@file", file));
+                app.ExecuteNonQuery("delete from iv_university where uni_code = @code", P("@code", code));
             }
+        }
+
+        private static MySqlParameter P(string name, object value)
+        {
+            return new MySqlParameter(name, value);
         }
     }
 }
