@@ -201,36 +201,15 @@ namespace ValreVio
         /// </summary>
         public void SendInterviewMessage(string applicantKey)
         {
-            try
+            string server = new ValreVio.Applicant.Common().GetAppConigValue("MessageServer");
+            if (string.IsNullOrWhiteSpace(server))
             {
-                string server = new ValreVio.Applicant.Common().GetAppConigValue("MessageServer");
-                if (string.IsNullOrWhiteSpace(server))
-                {
-                    LogWrite("SendInterviewMessage: App.config 에 MessageServer 가 없습니다. (ap_idx=" + applicantKey + ")");
-                    return;
-                }
-
-                List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
-                fields.Add(new KeyValuePair<string, string>("ap_idx", applicantKey ?? ""));
-
-                using (CancellationTokenSource cts = new CancellationTokenSource(TimeSpan.FromSeconds(30)))
-                using (FormUrlEncodedContent content = new FormUrlEncodedContent(fields))
-                using (HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, server.Trim()))
-                {
-                    request.Content = content;
-                    using (HttpResponseMessage response = _http.Send(request, cts.Token))
-                    {
-                        if (!response.IsSuccessStatusCode)
-                        {
-                            LogWrite("SendInterviewMessage: " + (int)response.StatusCode + " " + response.ReasonPhrase + " (ap_idx=" + applicantKey + ")");
-                        }
-                    }
-                }
+                LogWrite("SendInterviewMessage: App.config 에 MessageServer 가 없습니다. (ap_idx=" + applicantKey + ")");
+                return;
             }
-            catch (Exception ex)
-            {
-                LogWrite("SendInterviewMessage: " + ex.Message + " (ap_idx=" + applicantKey + ")");
-            }
+
+            Post("SendInterviewMessage", server.Trim(), TimeSpan.FromSeconds(30), "ap_idx=" + applicantKey, () =>
+                new FormUrlEncodedContent(new[] { new KeyValuePair<string, string>("ap_idx", applicantKey ?? "") }));
         }
 
         /// <summary>
@@ -238,29 +217,37 @@ namespace ValreVio
         /// </summary>
         public void UploadFile(string url, string localFile, string key)
         {
+            Post("UploadFile", url, TimeSpan.FromMinutes(5), localFile + ", key=" + key, () =>
+            {
+                MultipartFormDataContent form = new MultipartFormDataContent();
+                form.Add(new StringContent(key ?? ""), "key");
+                form.Add(new StreamContent(File.OpenRead(localFile)), "file", Path.GetFileName(localFile));
+                return form;
+            });
+        }
+
+        // content 를 url 로 POST. 실패(응답 코드, 예외)는 로그만 남긴다.
+        private void Post(string method, string url, TimeSpan limit, string detail, Func<HttpContent> createContent)
+        {
             try
             {
-                using (CancellationTokenSource cts = new CancellationTokenSource(TimeSpan.FromMinutes(5)))
-                using (FileStream stream = File.OpenRead(localFile))
-                using (MultipartFormDataContent form = new MultipartFormDataContent())
+                using (CancellationTokenSource cts = new CancellationTokenSource(limit))
+                using (HttpContent content = createContent())
                 using (HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, url))
                 {
-                    form.Add(new StringContent(key ?? ""), "key");
-                    form.Add(new StreamContent(stream), "file", Path.GetFileName(localFile));
-                    request.Content = form;
-
+                    request.Content = content;
                     using (HttpResponseMessage response = _http.Send(request, cts.Token))
                     {
                         if (!response.IsSuccessStatusCode)
                         {
-                            LogWrite("UploadFile: " + (int)response.StatusCode + " " + response.ReasonPhrase + " (" + localFile + ", key=" + key + ")");
+                            LogWrite(method + ": " + (int)response.StatusCode + " " + response.ReasonPhrase + " (" + detail + ")");
                         }
                     }
                 }
             }
             catch (Exception ex)
             {
-                LogWrite("UploadFile: " + ex.Message + " (" + localFile + ", key=" + key + ")");
+                LogWrite(method + ": " + ex.Message + " (" + detail + ")");
             }
         }
     }

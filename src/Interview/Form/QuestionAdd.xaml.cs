@@ -33,12 +33,6 @@ namespace ValreVio.Interview.Form
         {
             InitializeComponent();
             _iData = iData;
-
-            if (_iData == null)
-            {
-                _iData = new InterviewData();
-                _iData.companyID = Data.CompanyID;
-            }
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
