@@ -42,7 +42,8 @@ namespace DevExpress.Xpf.Editors
         // Validate 이벤트를 부르고 결과를 테두리와 툴팁으로 보여준다.
         public static bool Validate(Control editor, ValidationEventHandler handler, object value)
         {
-            var e = new ValidationEventArgs(value);
+            // 빈 편집기의 값은 null이다.
+            var e = new ValidationEventArgs("".Equals(value) ? null : value);
             if (handler != null)
                 handler(editor, e);
 

@@ -73,9 +73,20 @@ namespace DevExpress.Xpf.Grid
     public class GridColumn : DependencyObject
     {
         private bool _visible = true;
+        private object _header;
 
         public string FieldName { get; set; }
-        public object Header { get; set; }
+
+        public object Header
+        {
+            get { return _header; }
+            set
+            {
+                _header = value;
+                if (Column != null)
+                    Column.Header = value ?? FieldName;
+            }
+        }
         public DataTemplate CellTemplate { get; set; }
 
         /// <summary>Kept only: grouping is not rebuilt.</summary>
@@ -220,12 +231,16 @@ namespace DevExpress.Xpf.Grid
         public void ExportToImage(string path)
         {
             var target = Grid.InnerGrid;
+            // 화면 밖의 행까지 모두 그리도록 높이 제한 없이 다시 잰다.
+            target.Measure(new Size(target.ActualWidth, double.PositiveInfinity));
+            target.Arrange(new Rect(0, 0, target.ActualWidth, target.DesiredSize.Height));
             var bitmap = new RenderTargetBitmap(Math.Max(1, (int)target.ActualWidth), Math.Max(1, (int)target.ActualHeight), 96, 96, PixelFormats.Pbgra32);
             bitmap.Render(target);
             var encoder = new PngBitmapEncoder();
             encoder.Frames.Add(BitmapFrame.Create(bitmap));
             using (var stream = File.Create(path))
                 encoder.Save(stream);
+            Grid.InvalidateMeasure();
         }
     }
 

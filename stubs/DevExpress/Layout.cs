@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Markup;
 
 namespace DevExpress.Xpf.Docking
@@ -30,10 +31,17 @@ namespace DevExpress.Xpf.Docking
 
     public class DockController
     {
-        /// <summary>Hides the panel or group.</summary>
+        /// <summary>Auto-hides the panel: it folds to a button with its Caption at its group's edge, which shows and hides it.</summary>
         public bool Hide(UIElement item)
         {
             item.Visibility = Visibility.Collapsed;
+            var panel = item as LayoutPanel;
+            var group = panel == null ? null : panel.Parent as LayoutGroup;
+            if (group == null)
+                return true;
+            var tab = new ToggleButton { Content = panel.Caption, VerticalAlignment = VerticalAlignment.Top, Padding = new Thickness(4) };
+            tab.Click += (s, e) => { panel.Visibility = tab.IsChecked == true ? Visibility.Visible : Visibility.Collapsed; group.Arrange(); };
+            group.Children.Add(tab);
             return true;
         }
     }
@@ -62,7 +70,7 @@ namespace DevExpress.Xpf.Docking
             Arrange();
         }
 
-        private void Arrange()
+        internal void Arrange()
         {
             ColumnDefinitions.Clear();
             RowDefinitions.Clear();
@@ -74,6 +82,9 @@ namespace DevExpress.Xpf.Docking
                     var panel = child as LayoutPanel;
                     var group = child as LayoutGroup;
                     GridLength width = panel != null ? panel.ItemWidth : group != null ? group.ItemWidth : new GridLength(1, GridUnitType.Star);
+                    // 숨긴 패널과 그 캡션 버튼은 너비를 차지하지 않는다.
+                    if (child.Visibility == Visibility.Collapsed || child is ToggleButton)
+                        width = GridLength.Auto;
                     ColumnDefinitions.Add(new ColumnDefinition { Width = width });
                     SetColumn(child, i);
                     SetRow(child, 0);
