@@ -258,13 +258,13 @@ namespace ValreVio
                 if (dr["Login"] != null && dr["Login"].ToString() != "")
                 {
                     DateTime datetime = DateTime.Parse(dr["Login"].ToString());
-                    string format = datetime.ToString("yyyy/MM/dd hh:mm");
+                    string format = datetime.ToString("yyyy/MM/dd HH:mm");
                     dr["Login"] = format;
                 }
                 if (dr["Logout"] != null && dr["Logout"].ToString() != "")
                 {
                     DateTime datetime = DateTime.Parse(dr["Logout"].ToString());
-                    string format = datetime.ToString("yyyy/MM/dd hh:mm");
+                    string format = datetime.ToString("yyyy/MM/dd HH:mm");
                     dr["Logout"] = format;
                 }
             }

@@ -275,9 +275,7 @@ namespace ValreVio.Login
             {
                 WinUIMessageBox.Show("업데이트되었습니다.", "하이버프인터뷰 매니저", MessageBoxButton.OK);
 
-                Main main = new Main();
-
-                main.Show();
+                // 로그인 창으로 돌아가 새 비밀번호로 로그인한다
                 this.Close();
             }
         }

@@ -63,10 +63,9 @@ namespace ValreVio.Applicant.Form
             if (!string.IsNullOrEmpty(_pInfo.education))
                 cbEducation.Text = _pInfo.education;
             txtMajor.Text              = _pInfo.schoolMajor;
-            // The combo items are whole years from 1년 to 10년, so only an intCareer in that range
-            // matches an item. Save writes months, so a stored 24 would show as "24년" here.
+            // The combo items are whole years from 1년 to 10년; intCareer counts months.
             if (_pInfo.intCareer != 0)
-                cbCareer.Text = _pInfo.intCareer.ToString() + "년";
+                cbCareer.Text = (_pInfo.intCareer / 12).ToString() + "년";
 
         }
 

@@ -58,7 +58,8 @@ namespace ValreVio.Applicant.Form
 
         private void btnMakeRandom_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            txtTitle.Content = _applicantList[0].personalInfo.jobcategory3;
+            // 직무(jobcategory3)가 없는 직접입력 지원자는 공고 제목으로 보낸다.
+            txtTitle.Content = _applicantList[0].personalInfo.jobcategory3 ?? _applicantList[0].personalInfo.jobTitle;
             txtCategory.Content = $"{_applicantList[0].personalInfo.jobcategory1}/{_applicantList[0].personalInfo.jobcategory2}";
             txtMemo.Content = "질문 랜덤 발송";
             txtAI.Content = "A.I.면접";

@@ -275,6 +275,8 @@ namespace ValreVio.Direct.Form
                 if (r["career"].ToString() != "" && r["career"].ToString() != "신입")
                 {
                     personalInfo.career = r["career"].ToString() + "년";
+                    // 면접 요청은 경력을 개월 수(intCareer)로 보낸다.
+                    personalInfo.intCareer = Convert.ToInt32(r["career"].ToString()) * 12;
 
 
                 }
