@@ -155,7 +155,7 @@ namespace ValreVio.Login
             // 인증번호 발송 요청
             using (WebClient client = new WebClient())
             {
-                string text = client.DownloadString("https://realinterviewr.tallerex.example/link.php?sms=" + encrypted);
+                string text = client.DownloadString(new ValreVio.Applicant.Common().GetAppConigValue("SmsServer") + "?sms=" + encrypted);
                 
             }
 

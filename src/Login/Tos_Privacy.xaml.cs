@@ -9,7 +9,7 @@ namespace ValreVio.Login {
         public Tos_Privacy() {
             InitializeComponent();
             // "#toolbar=0" is a PDF open parameter asking the viewer to hide its toolbar.
-            string websiteUrl = "https://terms.example/data/admin/Terms_of_service.pdf#toolbar=0";
+            string websiteUrl = new ValreVio.Applicant.Common().GetAppConigValue("TermsFile") + "#toolbar=0";
            pdfViewer.DocumentSource = new System.Uri(websiteUrl);
 
         }

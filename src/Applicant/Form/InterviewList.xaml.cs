@@ -169,7 +169,7 @@ namespace ValreVio.Applicant.Form
                 }
                 else
                 {
-                    Uri resumeUri = new Uri("https://media.tallerex.com/data/uploads_bizresume/" + interviewee.apIdx + ".pdf", UriKind.RelativeOrAbsolute);
+                    Uri resumeUri = new Uri(new Common().GetAppConigValue("ResumeServer") + interviewee.apIdx + ".pdf", UriKind.RelativeOrAbsolute);
 
                     if (!resumeUri.IsAbsoluteUri)
                     {

@@ -620,7 +620,7 @@ namespace ValreVio.Applicant.Form
                     if (fileInfo.Exists)
                     {
                         String localFileFullname = uploadFolder;
-                        String uploadUrl = "https://media.tallerex.example/app/resume.php";
+                        String uploadUrl = new Common().GetAppConigValue("ResumeUploadServer");
                         util.UploadFile(uploadUrl, localFileFullname, ap_key.ToString());
                     }
                 }
@@ -645,7 +645,7 @@ namespace ValreVio.Applicant.Form
                 string locFileFullName = uploadFolder;
                 report.ExportToPdf(locFileFullName, options);
 
-                String uploadUrl = "https://media.tallerex.example/app/resume.php";
+                String uploadUrl = new Common().GetAppConigValue("ResumeUploadServer");
                 util.UploadFile(uploadUrl, locFileFullName, ap_key.ToString());
             }
 

@@ -898,7 +898,7 @@ namespace ValreVio.Direct.Form
 
             if (ofd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                var url = "https://files.example/data/install/sample_new.xlsx";
+                var url = new ValreVio.Applicant.Common().GetAppConigValue("SampleFile");
 
 
                 using (var client = new WebClient())
