@@ -252,9 +252,8 @@ namespace ValreVio.Direct.Form
             {
                 applicant = new Applicant.Applicant();
                 PersonalInfo personalInfo = new PersonalInfo();
-                // Throws if date is empty or unparsable. The hh format is the 12-hour clock with
-                // no AM/PM marker.
-                personalInfo.applyDate = DateTime.Parse(r["date"].ToString()).ToString("yyyy/MM/dd hh:mm");
+                // Throws if date is empty or unparsable.
+                personalInfo.applyDate = DateTime.Parse(r["date"].ToString()).ToString("yyyy/MM/dd HH:mm");
                 personalInfo.idx = r["idx"].ToString();
                 personalInfo.site = r["site"].ToString();
                 personalInfo.name = r["name"].ToString();
@@ -314,7 +313,7 @@ namespace ValreVio.Direct.Form
                 personalInfo.resumeFileName = r["resume"].ToString();
 
                 DateTime oDate = DateTime.Parse(r["date"].ToString());
-                var result = oDate.ToString("yyyy/MM/dd hh:mm");
+                var result = oDate.ToString("yyyy/MM/dd HH:mm");
                 personalInfo.applyDate = result;
                 personalInfo.status = r["status"].ToString();
                 // This cast throws if the gender column comes back as DBNull or as a non-string

@@ -91,7 +91,7 @@ namespace ValreVio.Student.Form
 
                 if (DateTime.TryParse(dr["date"].ToString(), out DateTime date))
                 {
-                    personalInfo.applyDate = date.ToString("yyyy/MM/dd hh:mm");
+                    personalInfo.applyDate = date.ToString("yyyy/MM/dd HH:mm");
                 }
                 personalInfo.idx = dr["idx"].ToString();
                 personalInfo.site = schoolName;
@@ -111,7 +111,7 @@ namespace ValreVio.Student.Form
                 
                 if (DateTime.TryParse(dr["visitDate"].ToString(), out DateTime visitDate))
                 {
-                    personalInfo.visitDate = visitDate.ToString("yyyy/MM/dd hh:mm");
+                    personalInfo.visitDate = visitDate.ToString("yyyy/MM/dd HH:mm");
                 }
 
                 if (Data.UserID == "manager")
