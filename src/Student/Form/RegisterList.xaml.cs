@@ -137,13 +137,13 @@ namespace ValreVio.Student.Form
                 {
                     personalInfo.schoolName = schoolName;
 
-                    if ( !string.IsNullOrEmpty(dr["major"].ToString()))
+                    if ( !string.IsNullOrEmpty(dr["major"].ToString())
+                        && (drMajor = dtMajor.Select("idx = '" + dr["major"].ToString() + "'")).Length > 0)
                     {
-                        drMajor = dtMajor.Select("idx = '" + dr["major"].ToString() + "'");
                         personalInfo.schoolMajor = drMajor[0]["uni_major"].ToString().Trim();
                         personalInfo.visitSchoolSearch = drMajor[0]["uni_major"].ToString().Trim();
                     }
-                    else if (!string.IsNullOrEmpty(dr["schoolNumber"].ToString()))
+                    else if (personalInfo.education.Contains('/'))
                     {
                         schoolMajor.Header = "학년/반";
                         string[] educations = personalInfo.education.Split('/');

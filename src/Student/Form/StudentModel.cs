@@ -126,12 +126,12 @@ namespace ValreVio.Student.Form
                 {
                     rr = universityTable.Select("uni_code = '" + row["school"]?.ToString() + "'");
 
-                    if(!string.IsNullOrEmpty(rr[0]["uni_major_code"].ToString()))
+                    if(!string.IsNullOrEmpty(rr[0]["uni_major_code"].ToString()) && !string.IsNullOrEmpty(row["major"].ToString())
+                        && (roww = universityTable.Select("idx = '" + row["major"]?.ToString() + "'")).Length > 0)
                     {
-                        rr = universityTable.Select("idx = '" + row["major"]?.ToString() + "'");
-                        dt.major = rr[0]["uni_major"].ToString().Trim();
+                        dt.major = roww[0]["uni_major"].ToString().Trim();
                     }
-                    else if (!string.IsNullOrEmpty(dt.schoolNumber))
+                    else if (split.Length > 1)
                     {
                         dt.major = split[0] + "학년" + split[1] + "반";
                     }
@@ -142,14 +142,14 @@ namespace ValreVio.Student.Form
                 }
                 else
                 {
-                    if (!string.IsNullOrEmpty(row["major"].ToString()))
+                    if (!string.IsNullOrEmpty(row["major"].ToString())
+                        && (roww = schoolTable.Select("idx = '" + row["major"].ToString() + "'")).Length > 0)
                     {
-                        roww = schoolTable.Select("idx = '" + row["major"].ToString() + "'");
                         dt.major = roww[0]["uni_major"].ToString().Trim();
                         dt.searchMajor = roww[0]["uni_major"].ToString().Trim();
                         dt.Mmajor = roww[0]["uni_name"].ToString().Trim();
                     }
-                    else if (!string.IsNullOrEmpty(dt.schoolNumber))
+                    else if (split.Length > 1)
                     {
                         dt.major = split[0] + "학년" + split[1] + "반";
                         dt.searchMajor = split[0] + "학년" + split[1] + "반";
@@ -221,7 +221,7 @@ namespace ValreVio.Student.Form
                 
             }
 
-            return result.OrderByDescending(x => x.date).ToList();
+            return result.OrderByDescending(x => DateTime.TryParse(x.date, out DateTime date) ? date : DateTime.MinValue).ToList();
         }
 
 
