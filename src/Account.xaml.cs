@@ -59,6 +59,9 @@ namespace ValreVio
         private bool _alreadyFaded;
         private bool _isAutoLogin;
 
+        // 업데이트가 있으면 로그인 버튼을 다시 켜지 않는다
+        private bool _isUpdate;
+
         public Account()
         {
             InitializeComponent();
@@ -84,6 +87,7 @@ namespace ValreVio
             if (ivUpdater.IsUpdate())
             {
                 _isAutoLogin = false;
+                _isUpdate = true;
                 btnLogin.IsEnabled = false;
             }
             else
@@ -153,7 +157,7 @@ namespace ValreVio
                 plConnectMsg.Visibility = Visibility.Collapsed;
                 txtID.IsEnabled = true;
                 txtPwd.IsEnabled = true;
-                btnLogin.IsEnabled = true;
+                btnLogin.IsEnabled = !_isUpdate;
                 cbRemeberLogin.IsEnabled = true;
             }
 

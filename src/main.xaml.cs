@@ -149,6 +149,12 @@ namespace ValreVio
         }
 
 
+        // 창이 닫히면 네트워크 주소 변경 이벤트 해제
+        private void ThemedWindow_Closed(object sender, EventArgs e)
+        {
+            NetworkChange.NetworkAddressChanged -= AddressChangedCallback;
+        }
+
         // 네트워크 주소가 바뀌고 네트워크를 사용할 수 있으면 Account 화면으로 이동한다. 
         private void AddressChangedCallback(object sender, EventArgs e)
         {

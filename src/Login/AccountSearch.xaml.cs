@@ -300,7 +300,7 @@ namespace ValreVio.Login
                 return;
             }            
 
-            if (certificationNum == certificationNumber)
+            if (certificationNum == certificationNumber && totalTime > 0)
             {
                 txtPhoneConfimMessage.Text = "인증되었습니다.";
                 timer.Stop();

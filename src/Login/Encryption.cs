@@ -33,7 +33,7 @@ namespace ValreVio.Login
                 ICryptoTransform cryptoTransform = aes.CreateEncryptor();
                 var cryptoStream = new CryptoStream(memoryStream, cryptoTransform, CryptoStreamMode.Write);
 
-                var buf = Encoding.ASCII.GetBytes(value);
+                var buf = Encoding.UTF8.GetBytes(value);
 
                 // 암호화
                 cryptoStream.Write(buf, 0, buf.Length);
@@ -85,7 +85,7 @@ namespace ValreVio.Login
 
                 CryptoStream cryptoStream = new CryptoStream(memoryStream, encryptor, CryptoStreamMode.Write);
 
-                byte[] buf = Encoding.ASCII.GetBytes(plainText);
+                byte[] buf = Encoding.UTF8.GetBytes(plainText);
 
                 // 암호화
                 cryptoStream.Write(buf, 0, buf.Length);
@@ -131,7 +131,7 @@ namespace ValreVio.Login
 
                     byte[] result = memoryStream.ToArray();
 
-                    plaintext = Encoding.ASCII.GetString(result, 0, result.Length);
+                    plaintext = Encoding.UTF8.GetString(result, 0, result.Length);
                 }
                 finally
                 {

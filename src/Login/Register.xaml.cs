@@ -139,9 +139,8 @@ namespace ValreVio.Login
             if (e.Value == null)
                 return;
             string phone = e.Value.ToString().Trim();
-            // Not anchored, so the pattern only has to occur somewhere inside the input;
-            // "x010-1234-5678x" matches. The {1} quantifiers change nothing.
-            if (System.Text.RegularExpressions.Regex.IsMatch(phone, @"01{1}[016789]{1}-[0-9]{3,4}-[0-9]{4}"))
+            // Anchored, so the whole input must be the number. The {1} quantifiers change nothing.
+            if (System.Text.RegularExpressions.Regex.IsMatch(phone, @"^01{1}[016789]{1}-[0-9]{3,4}-[0-9]{4}$"))
             {
                 // 수퍼 전화번호는 중복체크 생략
                 foreach (string superPhone in _superPhoneKeyList)
@@ -154,9 +153,12 @@ namespace ValreVio.Login
                 // without them, e.g. "010-1234-5678" becomes "01012345678".
                 phone = phone.Replace("-", "").Trim();
                 string query = "select count(m_idx) from member where m_mobile='" + EscapeSql(phone) + "' ";
-                // The count returned here is discarded, so an existing number never marks the
-                // field invalid.
-                sqlHelper.ExecuteScalar(query);
+                if (sqlHelper.ExecuteScalar(query) > 0)
+                {
+                    e.IsValid = false;
+                    e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
+                    e.ErrorContent = "이미 등록된 휴대폰 번호입니다.";
+                }
             }
             else
             {
@@ -551,7 +553,7 @@ namespace ValreVio.Login
 
         private List<string> ImportMajorExcelFile()
         {
-            Workbook workbook = new Workbook();
+            using Workbook workbook = new Workbook();
             workbook.LoadDocument(_fullPath, DocumentFormat.Xlsx);
 
             // workSheet

@@ -1,4 +1,5 @@
 // Stand-in for the DevExpress spreadsheet API (DevExpress.Spreadsheet): reads and writes xlsx through ClosedXML.
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using ClosedXML.Excel;
@@ -16,7 +17,7 @@ namespace DevExpress.Spreadsheet
         Thin
     }
 
-    public class Workbook
+    public class Workbook : IDisposable
     {
         private XLWorkbook _book = new XLWorkbook();
 
@@ -38,6 +39,11 @@ namespace DevExpress.Spreadsheet
         public void SaveDocument(string path)
         {
             _book.SaveAs(path);
+        }
+
+        public void Dispose()
+        {
+            _book.Dispose();
         }
     }
 

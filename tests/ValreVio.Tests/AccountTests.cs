@@ -59,6 +59,18 @@ namespace ValreVio.Tests
         }
 
         [Fact]
+        public void Encryption_keeps_non_ascii_text()
+        {
+            var encryption = new Encryption();
+            byte[] key = SHA256.Create().ComputeHash(Encoding.ASCII.GetBytes("ab"));
+
+            string encrypted = encryption.EncryptString("홍길동||#1234", key, new byte[16]);
+
+            Assert.Equal("홍길동||#1234", encryption.DecryptString(encrypted, key, new byte[16]));
+            Assert.NotEqual(encryption.ConvertEncryptStringForApplicantIndex("홍길동", "ab"), encryption.ConvertEncryptStringForApplicantIndex("김철수", "ab"));
+        }
+
+        [Fact]
         public void SetLogout_stamps_only_the_users_last_login_row()
         {
             var sql = SqlHelper.GetInstance();
