@@ -46,6 +46,8 @@ namespace ValreVio.Applicant
             fileName = fileName.Replace("<", "-");
             fileName = fileName.Replace(">", "-");
             fileName = fileName.Replace("|", "-");
+            fileName = fileName.Replace("?", "-");
+            fileName = fileName.Replace("\"", "-");
 
             return fileName;
         }

@@ -71,8 +71,8 @@ namespace ValreVio.Applicant.Form
 
         private void btnUpdate_Click(object sender, RoutedEventArgs e)
         {            
-            // Name and phone are the only required fields. Each validator only rejects a null
-            // value, so an empty string passes.
+            // Name and phone are the only required fields. Each validator rejects a null, empty or
+            // blank value.
             if (!txtName.DoValidate())
                 return;
 
@@ -186,9 +186,9 @@ namespace ValreVio.Applicant.Form
             if (checkResume.Text.Trim() != "선택된 파일 없음")
             {
                 // The target name is built from job title, name and stripped phone, e.g.
-                // 직접입력_<title>_<name>_01012345678.pdf. The same applicant and posting therefore
-                // always map to one file.
-                _filename = "직접입력_" + _jobTitle + "_" + _name + "_" + _phone + ".pdf";
+                // 직접입력_<title>_<name>_01012345678.pdf, with characters a file name cannot hold
+                // turned into '-'. The same applicant and posting therefore always map to one file.
+                _filename = new Util().CheckFileName("직접입력_" + _jobTitle + "_" + _name + "_" + _phone + ".pdf");
                 string _folder = new Util().GetFilePath("직접입력");
 
                 // 이력서 폴더 만들기 (기존 폴더가 없으면 만들기)
@@ -199,9 +199,8 @@ namespace ValreVio.Applicant.Form
 
                 try
                 {
-                    // A resume literally named "이력서.pdf" is recorded in resumeFileName but never
-                    // copied.
-                    if (checkResume.Text.Trim() != "이력서.pdf")
+                    // Picking the stored copy itself needs no copy; deleting it first would lose it.
+                    if (!string.Equals(_fullPath, System.IO.Path.Combine(_folder, _filename), StringComparison.OrdinalIgnoreCase))
                     {
                         // File.Copy without overwrite throws if the target exists, so the old copy
                         // is deleted first.
@@ -285,7 +284,7 @@ namespace ValreVio.Applicant.Form
 
         private void txtPhone_Validate(object sender, DevExpress.Xpf.Editors.ValidationEventArgs e)
         {
-            if (e.Value == null)
+            if (e.Value == null || string.IsNullOrWhiteSpace(e.Value.ToString()))
             {
                 e.IsValid = false;
 
@@ -302,7 +301,7 @@ namespace ValreVio.Applicant.Form
 
         private void txtName_Validate(object sender, DevExpress.Xpf.Editors.ValidationEventArgs e)
         {
-            if (e.Value == null)
+            if (e.Value == null || string.IsNullOrWhiteSpace(e.Value.ToString()))
             {
                 e.IsValid = false;
 

@@ -188,7 +188,7 @@ namespace ValreVio.Applicant.Form
                     {
                         // Any failure, including a 404 surfaced as WebException, is treated as "no
                         // résumé" rather than an error.
-                        webRequest.GetResponse();
+                        webRequest.GetResponse().Dispose();
                     }
                     catch (Exception)
                     {

@@ -98,6 +98,9 @@ namespace ValreVio.Applicant.Form
             this.cbCategory2.IsDropDownOpen = true;
 
             step1 = value;
+            // A new level 1 voids the level-2/3 choices made under the old one.
+            step2 = "";
+            step3 = "";
         }
 
         private void cbCategory2_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -145,6 +148,7 @@ namespace ValreVio.Applicant.Form
 
             step1 = value;
             step2 = code;
+            step3 = "";
         }
 
 
@@ -154,13 +158,12 @@ namespace ValreVio.Applicant.Form
             DataRowView category2 = (DataRowView)cbCategory2.SelectedItem;
             DataRowView category3 = (DataRowView)cbCategory3.SelectedItem;
 
-            // Column 3 is job_depth_text, so on a level-3 choice the steps hold display text, not
-            // the codes set by the earlier handlers.
-            step1 = category1[3].ToString();
+            // Columns 0, 1 and 2 are the depth codes, the same the earlier handlers keep.
+            step1 = category1[0].ToString();
 
-            if (category2 != null) { step2 = category2[3].ToString(); }
+            if (category2 != null) { step2 = category2[1].ToString(); }
 
-            if (category3 != null) { step3 = category3[3].ToString(); }
+            if (category3 != null) { step3 = category3[2].ToString(); }
         }
 
         private void cbCategory1_MouseEnter(object sender, MouseEventArgs e)

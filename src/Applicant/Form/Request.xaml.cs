@@ -271,10 +271,13 @@ namespace ValreVio.Applicant.Form
             // 데이터베이스에 전송
             SqlHelper sql = SqlHelper.GetInstanceNewApp(true);
             // 지원자의 직군, 직무 정보1 ~ 4 : 폼에서 선택한 직군, 직무 1, 2, 3 데이터
-            // ResumeBrowse폼의 선택한 지원자 데이터를 가지고 있는 _applicantList[0].personalInfo 에 들고있도록 한다.
-            _applicantList[0].personalInfo.jobcategory1 = category1;
-            _applicantList[0].personalInfo.jobcategory2 = category2;
-            _applicantList[0].personalInfo.jobcategory3 = category3;
+            // ResumeBrowse폼의 선택한 지원자 데이터를 가지고 있는 _applicantList 의 각 personalInfo 에 들고있도록 한다.
+            foreach (var app in _applicantList)
+            {
+                app.personalInfo.jobcategory1 = category1;
+                app.personalInfo.jobcategory2 = category2;
+                app.personalInfo.jobcategory3 = category3;
+            }
             // Each lookup feeds the next: category1 turns from display text into the job_depth_1
             // code, which then narrows the category2 lookup, and both codes narrow the category3
             // lookup. If an earlier text has no match, the later lookups match nothing and jIdx
@@ -566,23 +569,23 @@ namespace ValreVio.Applicant.Form
 
         private void cbCategory3_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // This reads column 3, job_depth_text, so step1..step3 hold display text, while
-            // cbCategory1/2 store codes in them. job1 is not null-checked.
+            // Columns 0, 1 and 2 are the depth codes, the same cbCategory1/2 store in step1 and
+            // step2. job1 is not null-checked.
             DataRowView job1 = (DataRowView)cbCategory1.SelectedItem;
             DataRowView job2 = (DataRowView)cbCategory2.SelectedItem;
             DataRowView job3 = (DataRowView)cbCategory3.SelectedItem;
 
 
 
-            step1 = job1[3].ToString();
+            step1 = job1[0].ToString();
 
             if (job2 != null)
             {
-                step2 = job2[3].ToString();
+                step2 = job2[1].ToString();
             }
             if (job3 != null)
             {
-                step3 = job3[3].ToString();
+                step3 = job3[2].ToString();
             }
 
         }
@@ -593,7 +596,7 @@ namespace ValreVio.Applicant.Form
             Util util = new Util();
 
             string uploadFolder = util.GetFilePath(app.personalInfo.site);
-            String outFileName = orgin_personal_idx + "_" + ap_key.ToString() + ".pdf";
+            String outFileName = util.CheckFileName(orgin_personal_idx + "_" + ap_key.ToString() + ".pdf");
             bool update = false;
             // Direct-entry applicants already have a resume file; it is moved to the new name
             // "<personal_q_info>_<key>.pdf" rather than rendered. File.Copy throws if the new name
@@ -675,8 +678,8 @@ namespace ValreVio.Applicant.Form
                 Util util = new Util();
                 string uploadFolder = util.GetFilePath("직접입력");
                 // This rebuilds the same path CreateResumeFile used for direct entry: folder +
-                // personal_q_info + "_" + key + ".pdf".
-                String outFileName = uploadFolder + personal_q_idx + "_" + ap_key.ToString() + ".pdf";
+                // personal_q_info + "_" + key + ".pdf", with the same characters turned into '-'.
+                String outFileName = uploadFolder + util.CheckFileName(personal_q_idx + "_" + ap_key.ToString() + ".pdf");
                 FileInfo fileInfo = new FileInfo(outFileName);
 
                 if (fileInfo.Exists)
@@ -976,13 +979,13 @@ namespace ValreVio.Applicant.Form
                 }
 
                 // School names are shortened before a prefix or substring match in report_school.
-                // Order matters: "대학교대학원" must become "대" before "대학교" is replaced. Since "대학" is
-                // replaced before "대학원(박사)", that last replace can no longer match.
-                string re_schoolname1 = school.Replace("대학원(석사)", "")
+                // Order matters: the graduate-school suffixes go first, and "대학교대학원" must become
+                // "대" before "대학교" is replaced.
+                string re_schoolname1 = school.Replace("대학원(석사)", "").Replace("대학원(박사)", "")
                     .Replace("국립", "")
                     .Replace("대학교대학원", "대")
                     .Replace("대학교", "대")
-                    .Replace("대학", "대").Replace("대학원(박사)", "")
+                    .Replace("대학", "대")
                     .Replace(" ", "");
                 sqlText = "select a1 from report_school where a2 like '" + SqlEscape(re_schoolname1) + "%' or a3 like '%" + SqlEscape(re_schoolname1) + "%';";
 

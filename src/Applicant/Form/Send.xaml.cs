@@ -11,10 +11,10 @@ namespace ValreVio.Applicant.Form
     public partial class Send : UserControl
     {
         /// <summary>
-        /// Starts true, so if the window is closed without either button (for example with the
-        /// title bar close), the caller reads this as a send; only Cancel sets it false.
+        /// Starts false, so if the window is closed without either button (for example with the
+        /// title bar close), the caller reads this as a cancel; only Send sets it true.
         /// </summary>
-        public bool isSend = true;
+        public bool isSend = false;
         public Send(string title, string manager, string phone, string startD, string endD, string num)
         {
             InitializeComponent();
