@@ -26,11 +26,10 @@ namespace ValreVio.Applicant
                 {
                     List<Interviewee> list = GetData();
                     interviewData = new ListCollectionView(list);
-                    // Groups rows by interview round (fIdx), newest round first. The grouping and
-                    // the descending sort both use the same string property, so the order is
-                    // textual; "9" sorts above "10".
+                    // Groups rows by interview round (fIdx), newest round first. The sort compares
+                    // the rounds as numbers, so "10" sorts above "9".
                     interviewData.GroupDescriptions.Add(new PropertyGroupDescription("fIdx"));
-                    interviewData.SortDescriptions.Add(new SortDescription("fIdx", ListSortDirection.Descending));
+                    ((ListCollectionView)interviewData).CustomSort = Comparer<Interviewee>.Create((a, b) => int.Parse(b.fIdx).CompareTo(int.Parse(a.fIdx)));
                 }
                 return interviewData;
             }
@@ -134,10 +133,9 @@ namespace ValreVio.Applicant
             
 
             DataTable dt = mSqlHelper.ExecuteDataTable(_query);
-            // A failed query yields null instead of an empty list. ListCollectionView then
-            // receives null in InterviewData.
+            // A failed query yields an empty list, so the grid shows no rows.
             if (dt == null)
-                return null;
+                return list;
 
             // 지원자번호 구하기용 초기화  
             SqlHelper newapp = SqlHelper.GetInstanceNewApp(true);

@@ -48,7 +48,7 @@ namespace ValreVio.Applicant
                         if (row.personalInfo == null || row.personalInfo.intCareer == 0)
                         {
                             row.careerInfo.hasInfo = false;
-                            row.score = 0;
+                            row.careerInfo.score = 0;
                         }
                         else
                         {
@@ -269,7 +269,7 @@ namespace ValreVio.Applicant
                         continue;
                     }
                 }
-                else { row.hasInfo = false; }
+                else { row.hasInfo = false; row.score = 0; }
                 // Each pass compares one entry's join date with the next entry's leave date, which
                 // assumes the history is listed newest first.
                 for (int i = 0; i < row.careerList.Count; i++)
@@ -295,10 +295,9 @@ namespace ValreVio.Applicant
                         joindate = row.careerList[i].joinDate;
                         resigndate = row.careerList[i + 1].resignDatae;
                     }
-                    // A gap is only measured when the join month is later in the calendar than the
-                    // leave month, so gaps crossing a year boundary with a smaller join month
-                    // count as 0.
-                    if (joindate.Month > resigndate.Month)
+                    // A gap is only measured when the join date is later than the leave date;
+                    // overlapping jobs count as 0.
+                    if (joindate > resigndate)
                     {
                         emptyTime = GetMonthsBetween(joindate, resigndate);
                     }
@@ -369,10 +368,10 @@ namespace ValreVio.Applicant
         {
             int student_num = 0;
             //workcompany_RankedCompany
-            List<string> bigCom = GetValues(Application.StartupPath + @"Table\company.csv", 1);
+            List<string> bigCom = GetValues(AppDomain.CurrentDomain.BaseDirectory + @"Table\company.csv", 1);
             // Column 1 of the table is matched against names with other characters, and column 2
             // against plain Latin names; a row earlier in a column counts as a higher rank.
-            List<string> smallCom = GetValues(Application.StartupPath + @"Table\company.csv", 2);
+            List<string> smallCom = GetValues(AppDomain.CurrentDomain.BaseDirectory + @"Table\company.csv", 2);
             var sorted_info = _list.Select(ap => ap.careerInfo).Where(ap => ap != null).Cast<CareerInfo>().ToList();
 
             foreach (var row in sorted_info)
@@ -391,10 +390,9 @@ namespace ValreVio.Applicant
                         {
                             if (smallCom.Contains(compayName))
                             {
-                                // The index comes from a substring search, so it can point to an
-                                // earlier row whose name contains this one rather than the exact
-                                // match.
-                                student_num = smallCom.FindIndex(x => x.Contains(compayName));
+                                // The index of the exact match, not of an earlier row whose name
+                                // contains this one.
+                                student_num = smallCom.IndexOf(compayName);
                                 if (student_num > -1)
                                 {
                                     // Earlier rows are worth more: in a table of 100 names, the
@@ -415,7 +413,7 @@ namespace ValreVio.Applicant
                         {
                             if (bigCom.Contains(compayName))
                             {
-                                student_num = bigCom.FindIndex(x => x.Contains(compayName));
+                                student_num = bigCom.IndexOf(compayName);
                                 if (student_num > -1)
                                 {
                                     int value = bigCom.Count - student_num;
@@ -494,7 +492,7 @@ namespace ValreVio.Applicant
         /// </summary>
         private List<string> GetValues(string path, int idx)
         {
-            StreamReader sr = new StreamReader(File.OpenRead(path));
+            using StreamReader sr = new StreamReader(File.OpenRead(path));
             List<string> values = new List<string>();
             while (!sr.EndOfStream)
             {

@@ -115,9 +115,9 @@ namespace ValreVio.Applicant
 
             // Table columns are 0 for the test name, 1 for a "min~max" score range and 2 for
             // points. Rows are matched across columns by position.
-            var languageList   = GetValues(Application.StartupPath + "Table\\language_license.csv", 0);
-            var categoryList = GetValues(Application.StartupPath + "Table\\language_license.csv", 1);
-            var scoreList  = GetValues(Application.StartupPath + "Table\\language_license.csv", 2);
+            var languageList   = GetValues(AppDomain.CurrentDomain.BaseDirectory + "Table\\language_license.csv", 0);
+            var categoryList = GetValues(AppDomain.CurrentDomain.BaseDirectory + "Table\\language_license.csv", 1);
+            var scoreList  = GetValues(AppDomain.CurrentDomain.BaseDirectory + "Table\\language_license.csv", 2);
 
 
             foreach (var r in license)
@@ -134,17 +134,18 @@ namespace ValreVio.Applicant
                 else
                 {
 
+                    var v = 0;
                     foreach (var s in r.languageLicenseList)
                     {
                         var t = s.name;
-                        var u = 0;
-                        var v = 0;
+                        var u = 0d;
                         var w = s.result;
                         if (w.Contains("점"))
                         {
-                            // Keeps only the digits before the last '점', so "850점" becomes 850. A
-                            // result without '점' is treated as 0.
-                            u = int.Parse(Regex.Replace(w.Substring(0, w.LastIndexOf('점')), "[^0-9]", ""));
+                            // Keeps only the digits and the decimal point before the last '점', so
+                            // "850점" becomes 850 and "7.5점" 7.5. A result without '점' or without
+                            // digits is treated as 0.
+                            double.TryParse(Regex.Replace(w.Substring(0, w.LastIndexOf('점')), "[^0-9.]", ""), out u);
                         }
 
                         for (var k = 0; k < languageList.Count; k++)
@@ -171,8 +172,7 @@ namespace ValreVio.Applicant
                             }
                         }
 
-                        // Reassigned for each test, so it holds the points of the last test in the
-                        // list.
+                        // Holds the points summed over the tests so far.
                         r.lanScore = v;
                     }
 
@@ -233,7 +233,7 @@ namespace ValreVio.Applicant
         {
             // Column 1 holds priority names. Matching is by substring, so one license can match
             // several entries, and the same entry counts again for each license that contains it.
-            var priorityList        = GetValues(Application.StartupPath + "Table\\priority_license.csv", 1);
+            var priorityList        = GetValues(AppDomain.CurrentDomain.BaseDirectory + "Table\\priority_license.csv", 1);
             string l_name;
             var rank = 0;
             List<LicenseInfo> license =
@@ -326,8 +326,8 @@ namespace ValreVio.Applicant
         {
             // Column 0 is the business and column 1 the license name. A row counts only when its
             // business equals selectedResult.
-            var forBizList        = GetValues(Application.StartupPath + "Table\\suitability_license.csv", 0);
-            var suitabilityList        = GetValues(Application.StartupPath + "Table\\suitability_license.csv", 1);
+            var forBizList        = GetValues(AppDomain.CurrentDomain.BaseDirectory + "Table\\suitability_license.csv", 0);
+            var suitabilityList        = GetValues(AppDomain.CurrentDomain.BaseDirectory + "Table\\suitability_license.csv", 1);
             string l_name;
             List<LicenseInfo> license =
                 _list.Select(ap => ap.licenseInfo).Where(ap => ap != null).Cast<LicenseInfo>().ToList();
@@ -423,7 +423,7 @@ namespace ValreVio.Applicant
         /// </summary>
         private List<string> GetValues(string path, int idx)
         {
-            var reader    = new StreamReader(File.OpenRead(path));
+            using var reader    = new StreamReader(File.OpenRead(path));
             var arrayList = new List<string>();
 
             while (!reader.EndOfStream)

@@ -28,10 +28,10 @@ namespace ValreVio.Applicant
             List<SchoolInfo> schoolInfo = _list.Select(ap => ap.schoolInfo).Where(ap => ap != null).Cast<SchoolInfo>().ToList();
             // grade.csv columns 0–2 hold grade text for the 4.0, 4.3 and 4.5 scales, and column 3
             // holds points, matched by row position.
-            var gradeList4   = GetValues(Application.StartupPath + "Table\\grade.csv", 0);
-            var gradeList43  = GetValues(Application.StartupPath + "Table\\grade.csv", 1);
-            var gradeList45  = GetValues(Application.StartupPath + "Table\\grade.csv", 2);
-            var scoreList  = GetValues(Application.StartupPath + "Table\\grade.csv", 3);
+            var gradeList4   = GetValues(AppDomain.CurrentDomain.BaseDirectory + "Table\\grade.csv", 0);
+            var gradeList43  = GetValues(AppDomain.CurrentDomain.BaseDirectory + "Table\\grade.csv", 1);
+            var gradeList45  = GetValues(AppDomain.CurrentDomain.BaseDirectory + "Table\\grade.csv", 2);
+            var scoreList  = GetValues(AppDomain.CurrentDomain.BaseDirectory + "Table\\grade.csv", 3);
 
 
             foreach (var r in schoolInfo)
@@ -46,6 +46,7 @@ namespace ValreVio.Applicant
                 if (_grade == 0 || _total == 0)
                 {
                     r.hasInfo = false;
+                    r.score   = 0;
                 }
                 else
                 {
@@ -129,8 +130,8 @@ namespace ValreVio.Applicant
         {
             // school.csv column 1 holds short Korean names and column 2 English names. A row's
             // position is its rank.
-            var univList = GetValues(Application.StartupPath + "Table\\school.csv", 1);
-            var engUnivList = GetValues(Application.StartupPath + "Table\\school.csv", 2);
+            var univList = GetValues(AppDomain.CurrentDomain.BaseDirectory + "Table\\school.csv", 1);
+            var engUnivList = GetValues(AppDomain.CurrentDomain.BaseDirectory + "Table\\school.csv", 2);
 
             List<SchoolInfo> schoolInfo = _list.Select(ap => ap.schoolInfo).Where(ap => ap != null).Cast<SchoolInfo>().ToList();
 
@@ -189,9 +190,9 @@ namespace ValreVio.Applicant
                     {
                         if (engUnivList.Contains(engSchool))
                         {
-                            // FindIndex uses Contains, so the first entry containing the name
-                            // wins.
-                            var idx = engUnivList.FindIndex(x => x.Contains(engSchool));
+                            // The index of the exact match, not of an earlier entry containing
+                            // the name.
+                            var idx = engUnivList.IndexOf(engSchool);
 
                             if (idx > -1)
                             {
@@ -258,7 +259,7 @@ namespace ValreVio.Applicant
 
                         if (univList.Contains(school))
                         {
-                            var idx = univList.FindIndex(x => x.Contains(school));
+                            var idx = univList.IndexOf(school);
 
                             if (idx > -1)
                             {
@@ -343,7 +344,7 @@ namespace ValreVio.Applicant
         //파일 읽어서 리스트화하기
         private List<string> GetValues(string path, int idx)
         {
-            var reader    = new StreamReader(File.OpenRead(path));
+            using var reader    = new StreamReader(File.OpenRead(path));
             var arrayList = new List<string>();
 
             while (!reader.EndOfStream)
