@@ -126,16 +126,13 @@ namespace ValreVio.Interview.Form
 
         private void btnCategoryDel_Click(object sender, RoutedEventArgs e)
         {
-            // The Tag is bound to the category column, so it holds only the category name, as in
-            // the example comment below.
+            // The Tag is bound to the category column, so it holds only the category name, and the
+            // row's count column holds its number of interviews.
             string category = ((Button)e.OriginalSource).Tag.ToString();
 
-            // "인사총무 (1)" -> "인사총무"
-            if (category.Contains('('))
+            // Case : 분류에 인터뷰가 있다면 (예: "인사총무" 인터뷰 1개)
+            if (((Button)e.OriginalSource).DataContext is DataRowView row && row["count"].ToString() != "")
             {
-                // Cuts at the character before '(' so the separating space is dropped as well, for
-                // example "인사총무 (1)" gives "인사총무". This assumes the space is there.
-                category = category.Substring(0, (category.IndexOf('(') - 1));
                 var resultMsg = ThemedMessageBox.Show("하이버프인터뷰 매니저", category + " 에 해당하는 모든 인터뷰가 삭제됩니다. 삭제하시겠습니까?", MessageBoxButton.YesNo);
 
                 // 모두 다 삭제하시겠습니까?
@@ -230,9 +227,8 @@ namespace ValreVio.Interview.Form
             // Case : 엔터를 눌렀다면
             if (e.Key == Key.Enter)
             {
-                // An empty box is rejected, but whitespace-only text is not; it is trimmed to an
-                // empty string before the insert.
-                if (txtCategory.Text == "")
+                // An empty or whitespace-only box is rejected, since the insert trims the text.
+                if (string.IsNullOrWhiteSpace(txtCategory.Text))
                 {
                     ThemedMessageBox.Show("하이버프인터뷰 매니저", "카테고리를 입력해주세요.", MessageBoxButton.OK);
                     return;
@@ -278,13 +274,13 @@ namespace ValreVio.Interview.Form
                 return;
             }
 
-            // Interviews are counted per category across all companies. The HAVING clause filters
-            // on a non-aggregated c_idx from each group, so the count is not limited to one
-            // company.
+            // Interviews are counted per category for the current company only, the interviews
+            // that DeleteCategory removes with the category.
             DataTable dtCategoryCount = dbHelper.ExecuteDataTable("select ic_category as category, COUNT(ic_category) as count, c_idx " +
                                      "  from interview " +
-                                     " group by ic_category " +
-                                     "HAVING c_idx =1 or c_idx = " + Data.CompanyID);
+                                     " where c_idx = @c_idx " +
+                                     " group by ic_category",
+                                     new MySqlParameter("@c_idx", Data.CompanyID));
 
             // Check : Null Check
             if (dtCategoryCount == null)
@@ -317,13 +313,12 @@ namespace ValreVio.Interview.Form
                 }
             }
 
+            // With zero rows the list is emptied too, so a deleted last category is not left listed.
+            cbCategory.ItemsSource = dtCategory.DefaultView;
+
             // Check : null Check
             if (dtCategory.Rows.Count > 0)
             {
-                // With zero rows the source is left unchanged, so categories that were already
-                // deleted stay visible.
-                cbCategory.ItemsSource = dtCategory.DefaultView;
-
                 cbCategory.SelectedIndex = selectedIndex;
             }
         }
