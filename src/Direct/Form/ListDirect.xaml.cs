@@ -405,6 +405,7 @@ namespace ValreVio.Direct.Form
                     // The selection is copied before any delete, because BindData later replaces
                     // the grid's source.
                     var sel = gridList.SelectedItems.Cast<PersonalInfo>().ToList();
+                    int cntDeleted = 0;
 
                     foreach (var s in sel)
                     {
@@ -412,13 +413,15 @@ namespace ValreVio.Direct.Form
 
                         var idx = s.idx.ToString();
                         // The delete is limited to the current company, so in the all-companies
-                        // view rows of other companies are not removed by this statement.
+                        // view rows of other companies are not removed by this statement, and
+                        // their resume files are kept and they are not counted as deleted.
                         var query = @"delete from  applicant_direct where ap_idx ='" + EscapeSql(idx) + "' and c_idx = '" + Data.CompanyID + "'";
-                        sqlhelper.ExecuteNonQuery(query);
+                        var deleted = sqlhelper.ExecuteNonQuery(query);
+                        cntDeleted += deleted;
                         string resumeDirPath = AppDomain.CurrentDomain.BaseDirectory + @"Resume\Direct";
 
                         string filePath = "";
-                        if (!string.IsNullOrEmpty(s.resumeFileName))
+                        if (deleted > 0 && !string.IsNullOrEmpty(s.resumeFileName))
                         {
                             Util util = new Util();
                             string fName = util.GetFilePath(s.site);
@@ -428,7 +431,6 @@ namespace ValreVio.Direct.Form
                                 // The viewer is unloaded first so that it releases its handle on
                                 // the PDF. Otherwise the exclusive open below would fail.
                                 pdfResume.DocumentSource = null;
-                                Path.GetTempFileName();
 
                                 // Path.Combine returns filePath unchanged when filePath is rooted,
                                 // so the result is then the site folder path, not a path under
@@ -461,7 +463,7 @@ namespace ValreVio.Direct.Form
                     // Rows deleted from the database stay deleted even if removing their file
                     // failed.
                     BindData();
-                    ShowMessage("cylerio 인터뷰", string.Format("{0}명의 지원자 정보가 삭제되었습니다.", sel.Count.ToString()));
+                    ShowMessage("cylerio 인터뷰", string.Format("{0}명의 지원자 정보가 삭제되었습니다.", cntDeleted.ToString()));
                     btnInterview.IsEnabled = false;
                     this.btnInterview.Background = new SolidColorBrush(Color.FromRgb(194, 194, 194));
                 }
@@ -513,7 +515,7 @@ namespace ValreVio.Direct.Form
             var sel = gridList.CurrentItem as PersonalInfo;
 
 
-            _apList = _apList.Select(c => { c.personalInfo.isSelected = false; return c; }).ToList();
+            _apList.ForEach(c => c.personalInfo.isSelected = false);
 
             var selApList = gridList.SelectedItems.Cast<PersonalInfo>().ToList().Select(c => { c.isSelected = true; return c; }).ToList();
 
@@ -531,7 +533,8 @@ namespace ValreVio.Direct.Form
         }
         /// <summary>
         /// The import runs on a BackgroundWorker with the wait indicator shown. The completion
-        /// handler reloads the grid and hides the indicator, whatever the import did.
+        /// handler reloads the grid and hides the indicator, whatever the import did, and shows the
+        /// error if the import failed.
         /// </summary>
         private void btnUpload_Click(object sender, RoutedEventArgs e)
         {
@@ -568,6 +571,10 @@ namespace ValreVio.Direct.Form
         {
             BindData();
             _wait.IsWaitIndicatorVisible = false;
+            if (e.Error != null)
+            {
+                ThemedMessageBox.Show("cylerio 인터뷰", "엑셀 파일을 가져오지 못했습니다.\n" + e.Error.Message, MessageBoxButton.OK);
+            }
         }
         /// <summary>
         /// The import is all or nothing with respect to duplicates. The file is checked for
@@ -871,7 +878,9 @@ namespace ValreVio.Direct.Form
                 .Where(gr => gr.Count() > 1)
                 .ToList().Count() > 0)
                 {
-                    ThemedMessageBox.Show("cylerio 인터뷰", "공고이름, 이름, 연락처가 동일한 지원자가 존재합니다.\n다시 엑셀 파일을 확인해  주세요.", MessageBoxButton.OK);
+                    // ReadExcel runs on the import's worker thread, so the message box is shown on
+                    // the UI thread.
+                    Dispatcher.Invoke(() => ThemedMessageBox.Show("cylerio 인터뷰", "공고이름, 이름, 연락처가 동일한 지원자가 존재합니다.\n다시 엑셀 파일을 확인해  주세요.", MessageBoxButton.OK));
                     return null;
                 }
                 return dt;
@@ -900,9 +909,16 @@ namespace ValreVio.Direct.Form
                 var url = new ValreVio.Applicant.Common().GetAppConigValue("SampleFile");
 
 
-                using (var client = new WebClient())
+                try
                 {
-                    client.DownloadFile(url, ofd.FileName);
+                    using (var client = new WebClient())
+                    {
+                        client.DownloadFile(url, ofd.FileName);
+                    }
+                }
+                catch (WebException)
+                {
+                    ThemedMessageBox.Show("cylerio 인터뷰", "샘플 파일을 받지 못했습니다.\n네트워크 연결을 확인해 주세요.", MessageBoxButton.OK);
                 }
             }
         }
@@ -932,7 +948,7 @@ namespace ValreVio.Direct.Form
 
         /// <summary>
         /// Accepts 10 or 11 characters that match a mobile pattern, for example 01012345678. The
-        /// regex is not anchored, so only the length check bounds the match.
+        /// regex is anchored, so the whole text must match.
         /// </summary>
         private bool IsValidPhone(string phone)
         {
@@ -940,7 +956,7 @@ namespace ValreVio.Direct.Form
 
             if (phone.Length == 10 || phone.Length == 11)
             {
-                isValidPhoneNumber = Regex.IsMatch(phone, @"01{1}[016789]{1}[0-9]{7,8}");
+                isValidPhoneNumber = Regex.IsMatch(phone, @"^01{1}[016789]{1}[0-9]{7,8}$");
             }
 
             return isValidPhoneNumber;
