@@ -689,7 +689,7 @@ namespace ValreVio.Direct.Form
         /// </summary>
         public DataTable ReadExcel(string filePath)
         {
-            Workbook workbook = new Workbook();
+            using Workbook workbook = new Workbook();
             workbook.LoadDocument(filePath, DocumentFormat.Xlsx);
             Worksheet worksheet = workbook.Worksheets[0];
 
