@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ValreVio.Tests
 {
-    public class ListDirectAndAddTests
+    public class InterviewAddTests
     {
         [Fact]
         public void Add_category_counts_only_the_current_companys_interviews()
