@@ -88,8 +88,6 @@ namespace ValreVio.Applicant.Form
             string _phone = txtPhone.Text.Trim().Replace("-", "");
             string _jobTitle = txtTitle.Text.Trim();
             _pInfo.jobTitle = _jobTitle;
-            string _category1 = _pInfo.jobcategory1;
-            string _category2 = _pInfo.jobcategory2;
             
             _pInfo.name        = _name;
             _pInfo.phone       = _phone;
@@ -146,13 +144,13 @@ namespace ValreVio.Applicant.Form
             }
 
 
-            string _careerInt = "";
+            string _careerYears = "";
             if (cbCareer.EditValue != null)
             {
                 // Strips "년" and converts years to months; "3년" becomes 36. GetCareerValue formats
                 // that month count.
-                _careerInt = cbCareer.EditText.Replace("년","");
-                _pInfo.intCareer = Convert.ToInt32(_careerInt) * 12;
+                _careerYears = cbCareer.EditText.Replace("년","");
+                _pInfo.intCareer = Convert.ToInt32(_careerYears) * 12;
                 _pInfo.career = _pInfo.GetCareerValue(_pInfo.intCareer);
 
             }
@@ -192,8 +190,8 @@ namespace ValreVio.Applicant.Form
                 string _folder = new Util().GetFilePath("직접입력");
 
                 // 이력서 폴더 만들기 (기존 폴더가 없으면 만들기)
-                Util u = new Util();
-                u.CreateDirectory(_folder);
+                Util util = new Util();
+                util.CreateDirectory(_folder);
 
                 _pInfo.resumeFileName = _filename;
 
@@ -211,15 +209,15 @@ namespace ValreVio.Applicant.Form
 
                         // If the chosen source file has vanished since it was picked, nothing is
                         // copied, yet resumeFileName is still set.
-                        if (System.IO.File.Exists(System.IO.Path.Combine(_fullPath)))
+                        if (System.IO.File.Exists(_fullPath))
                         {
-                            System.IO.File.Copy(System.IO.Path.Combine(_fullPath), System.IO.Path.Combine(_folder, _filename));
+                            System.IO.File.Copy(_fullPath, System.IO.Path.Combine(_folder, _filename));
                         }
                     }
                 }
                 catch (Exception ex)
                 {
-                    u.LogWrite(ex.ToString());
+                    util.LogWrite(ex.ToString());
                     // On a copy failure the window closes with false. _pInfo has already been
                     // changed above, so the caller must ignore it.
                     this.DialogResult = false;

@@ -100,14 +100,14 @@ namespace ValreVio.Applicant.Form
                 " coupon on company.c_serial_number = coupon.cp_serial_number where company.c_idx = '"+ Escape(Data.CompanyID) + "'";
 
             // 총 결제 발급수.
-            string totalCnt = helper.ExecuteReader(query).ToString();
+            string totalCnt = helper.ExecuteReader(query);
 
             query =
                 "select c_cp_use_cnt " +
                 " from company where c_idx = '" + Escape(Data.CompanyID) + "'";
 
             // 사용된 수.
-            string useCnt = helper.ExecuteReader(query).ToString();
+            string useCnt = helper.ExecuteReader(query);
 
             // An empty total means no coupon row, shown as "무제한" for both counters. Example: total
             // "50", used "12" gives 38 remaining; empty used shows the total as remaining.
@@ -221,20 +221,20 @@ namespace ValreVio.Applicant.Form
             // ignored.
             if (((TextBlock)e.OriginalSource).Text != null && ((TextBlock)e.OriginalSource).Tag != null && ((TextBlock)e.OriginalSource).Text != "발송전")
             {
-                string resultFile = ((TextBlock)e.OriginalSource).Tag.ToString();
+                string aiResult = ((TextBlock)e.OriginalSource).Tag.ToString();
 
                 if (((TextBlock)e.OriginalSource).Text == "재응시요청")
                 {
                     // A retake request is stored in ai_result as "name/oldApIdx/재응시요청/reason";
                     // without the marker the text cannot be split and the click is dropped.
-                    if (!resultFile.Contains("재응시요청/"))
+                    if (!aiResult.Contains("재응시요청/"))
                     {
                         return;
                     }
 
                     // Example: "Kim/123/재응시요청/network" splits into "Kim/123/" and "network",
                     // giving name "Kim" and index "123".
-                    string[] result = resultFile.Split("재응시요청/");
+                    string[] result = aiResult.Split("재응시요청/");
 
                     string name = result[0].Split('/')[0];
                     string oldAppIdx = result[0].Split('/')[1];
@@ -271,7 +271,7 @@ namespace ValreVio.Applicant.Form
 
                     // The applicant is found by the exact ai_result text within this company; if
                     // two rows share it, ExecuteReader decides which ap_idx is used.
-                    string query = "select ap_idx from applicant where ap_ai_result = '" + Escape(resultFile) + "' and c_idx = '" + Escape(Data.CompanyID) + "'";
+                    string query = "select ap_idx from applicant where ap_ai_result = '" + Escape(aiResult) + "' and c_idx = '" + Escape(Data.CompanyID) + "'";
                     string idx = helper.ExecuteReader(query);
 
                     query =
@@ -299,27 +299,26 @@ namespace ValreVio.Applicant.Form
             // accept or reject, and no message is shown.
             if (dtOld == null || dtOld.Rows.Count <= 0) return;
 
-            var appIdx = dtOld.Rows[0]["app_idx"].ToString();
+            var applierIdx = dtOld.Rows[0]["app_idx"].ToString();
 
-            var idxApp = dtOld.Rows[0]["idx"].ToString();
+            var suggestApplicantIdx = dtOld.Rows[0]["idx"].ToString();
 
             // Rejecting closes the request with status N and resets the applicant to "발송전" with a
             // refused status.
             if (!isYes)
             {
                 // config_again_request에 재요청상태 ag_req_stat을 N
-                string query2 = "update config_again_request set ag_req_stat='N', ag_req_com ='Y' where sug_app_idx='" + Escape(idxApp) + "'";
-                if (helper.ExecuteNonQuery(query2) > 0)
+                string updateQuery = "update config_again_request set ag_req_stat='N', ag_req_com ='Y' where sug_app_idx='" + Escape(suggestApplicantIdx) + "'";
+                if (helper.ExecuteNonQuery(updateQuery) > 0)
                 {
                     helper = SqlHelper.GetInstance();
 
                     if (helper.ExecuteNonQuery("update applicant set ap_ai_result ='발송전', ap_status='재응시요청거절' where ap_idx='" + Escape(idx) + "'") > 0)
                     {
                         isSucceeded = true;
-                        ApplicantModel model = new ApplicantModel();
                         // Replacing the DataContext with a new ApplicantModel reloads the grid
                         // after the change.
-                        this.DataContext = model;
+                        this.DataContext = new ApplicantModel();
                     }
                 }
                 else
@@ -331,11 +330,11 @@ namespace ValreVio.Applicant.Form
             {
                 // Accepting reopens the applier (app_iv_stat 0) and closes the request as Y in one
                 // batch; the returned count covers the batch.
-                string query2 =
-                    @"update iv_applier set app_iv_stat=0 where idx='" + Escape(appIdx) + "';" +
-                    @"  update config_again_request set ag_req_com ='Y' , ag_req_stat='Y' where sug_app_idx='" + Escape(idxApp) + "'";
+                string updateQuery =
+                    @"update iv_applier set app_iv_stat=0 where idx='" + Escape(applierIdx) + "';" +
+                    @"  update config_again_request set ag_req_com ='Y' , ag_req_stat='Y' where sug_app_idx='" + Escape(suggestApplicantIdx) + "'";
 
-                if (helper.ExecuteNonQuery(query2) > 0)
+                if (helper.ExecuteNonQuery(updateQuery) > 0)
                 {
                     helper = SqlHelper.GetInstance();
 
@@ -348,23 +347,22 @@ namespace ValreVio.Applicant.Form
                         // exists and its date parses.
                         if (fInterview != null && fInterview.Rows.Count == 1)
                         {
-                            string f = fInterview.Rows[0]["f_idx"].ToString();
+                            string finalInterviewIdx = fInterview.Rows[0]["f_idx"].ToString();
 
-                            DateTime tempDate;
+                            DateTime endDate;
 
-                            bool temp = DateTime.TryParse(fInterview.Rows[0]["f_end_date"].ToString(), out tempDate);
+                            if (DateTime.TryParse(fInterview.Rows[0]["f_end_date"].ToString(), out endDate))
 
-                            if (temp)
                             {
-                                tempDate = Convert.ToDateTime(fInterview.Rows[0]["f_end_date"]);
+                                endDate = Convert.ToDateTime(fInterview.Rows[0]["f_end_date"]);
 
                                 // One day is added to give the retake time. Example: 2024-03-10
                                 // 18:00:00 becomes 2024-03-11 18:00:00.
-                                tempDate = tempDate.AddDays(1);
+                                endDate = endDate.AddDays(1);
 
-                                var endtime = tempDate.ToString("yyyy-MM-dd HH:mm:ss");
+                                var endtime = endDate.ToString("yyyy-MM-dd HH:mm:ss");
 
-                                helper.ExecuteNonQuery("update final_interview set f_end_date ='" + endtime + "' where f_idx='" + Escape(f) + " '");
+                                helper.ExecuteNonQuery("update final_interview set f_end_date ='" + endtime + "' where f_idx='" + Escape(finalInterviewIdx) + " '");
                             }
                         }
 
@@ -375,8 +373,7 @@ namespace ValreVio.Applicant.Form
                         util.SendInterviewMessage(idx);
 
                         isSucceeded = true;
-                        ApplicantModel model = new ApplicantModel();
-                        this.DataContext = model;
+                        this.DataContext = new ApplicantModel();
                     }
                     else
                     {
@@ -441,15 +438,15 @@ namespace ValreVio.Applicant.Form
                     string query = "select f_idx from applicant where ap_idx = '" + Escape(idx) + "' and c_idx = '" + Escape(Data.CompanyID) + "'";
                     // The applicant's f_idx is read before the delete because the row is needed to
                     // find it.
-                    string countResult = helper.ExecuteReader(query);
+                    string finalInterviewIdx = helper.ExecuteReader(query);
 
                     if (helper.ExecuteNonQuery("delete from applicant  where ap_idx ='" + Escape(idx) + "' and c_idx = '" + Escape(Data.CompanyID) + "'") > 0)
                     {
                         // The final interview is removed only when no applicant of this company
                         // still uses it.
-                        if (helper.ExecuteScalar("select count(*) from applicant  where f_idx = '" + Escape(countResult) + "' and c_idx = '" + Escape(Data.CompanyID) + "'") == 0)
+                        if (helper.ExecuteScalar("select count(*) from applicant  where f_idx = '" + Escape(finalInterviewIdx) + "' and c_idx = '" + Escape(Data.CompanyID) + "'") == 0)
                         {
-                            helper.ExecuteNonQuery("delete from final_interview  where f_idx = '" + Escape(countResult) + "' and c_idx = '" + Escape(Data.CompanyID) + "'");
+                            helper.ExecuteNonQuery("delete from final_interview  where f_idx = '" + Escape(finalInterviewIdx) + "' and c_idx = '" + Escape(Data.CompanyID) + "'");
                         }
                     }
 
@@ -474,21 +471,20 @@ namespace ValreVio.Applicant.Form
                     // updates.
                     if (dtOld != null && dtOld.Rows.Count > 0)
                     {
-                        string idxSug = dtOld.Rows[0]["sug_idx"].ToString();
-                        string idxApp = dtOld.Rows[0]["idx"].ToString();
+                        string suggestIdx = dtOld.Rows[0]["sug_idx"].ToString();
+                        string suggestApplicantIdx = dtOld.Rows[0]["idx"].ToString();
 
                         // iv_company_suggest_applicant.delyn = Y -> iv_company.suggest.delyn = Y 연관있음.
                         helper.ExecuteNonQuery("UPDATE iv_company_suggest_applicant SET delyn = 'Y', sug_app_del_date = NOW() WHERE old_ap_idx = '" + Escape(applicantId) + "'");
 
-                        helper.ExecuteNonQuery("UPDATE iv_company_suggest SET delyn = 'Y' WHERE idx = '" + Escape(idxSug) + "'");
+                        helper.ExecuteNonQuery("UPDATE iv_company_suggest SET delyn = 'Y' WHERE idx = '" + Escape(suggestIdx) + "'");
 
                         // config_again_request.delyn = Y;
-                        helper.ExecuteNonQuery("UPDATE config_again_request SET delyn = 'Y', ag_req_mode_date = NOW() WHERE sug_app_idx = '" + Escape(idxApp) + "'");
+                        helper.ExecuteNonQuery("UPDATE config_again_request SET delyn = 'Y', ag_req_mode_date = NOW() WHERE sug_app_idx = '" + Escape(suggestApplicantIdx) + "'");
                     }
                 }
 
-                ApplicantModel model2 = new ApplicantModel();
-                this.DataContext = model2;
+                this.DataContext = new ApplicantModel();
 
                 ShowMessage("하이버프인터뷰 매니저", cnt.ToString() + "명의 지원자가 삭제되었습니다.");
             }
@@ -526,22 +522,22 @@ namespace ValreVio.Applicant.Form
 
             using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Internet Explorer\Main\FeatureControl\FEATURE_BROWSER_EMULATION", true))
             {
-                key?.SetValue(processName, unchecked((int)0x2AF9), Microsoft.Win32.RegistryValueKind.DWord);
+                key?.SetValue(processName, 0x2AF9, Microsoft.Win32.RegistryValueKind.DWord);
             }
 
-            string tempResult;
+            string reportUrl;
             // Unsent results, retake-request text and null all show the placeholder page instead
             // of a report URL.
             if (result == null || result == "발송전" || result.Contains("재응시요청/"))
             {
-                tempResult = "https://api.tallerex.com/interview/20/null_resume.php";
+                reportUrl = "https://api.tallerex.com/interview/20/null_resume.php";
             }
             else
             {
-                tempResult = result;
+                reportUrl = result;
             }
 
-            Uri reportUri = new Uri(tempResult, UriKind.RelativeOrAbsolute);
+            Uri reportUri = new Uri(reportUrl, UriKind.RelativeOrAbsolute);
 
             this.webReport.Visibility = Visibility.Visible;
             this.txtMessageReport.Visibility = Visibility.Hidden;

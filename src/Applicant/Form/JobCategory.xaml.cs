@@ -67,15 +67,12 @@ namespace ValreVio.Applicant.Form
             // Column 0 of the row is job_depth_1, the code kept in step1.
             var selected = cb.Items.GetItemAt(cb.SelectedIndex) as System.Data.DataRowView;
             string value = selected.Row.ItemArray[0].ToString();
-            string text = e.AddedItems[0].ToString();
 
             SqlHelper helper = SqlHelper.GetInstanceNewApp(true);
             string query =
                 "select job_depth_1, job_depth_2, job_depth_3,  job_depth_text from iv_job_category where job_depth_1 = '" + Escape(value) + "' and job_depth_2 is not null and job_depth_3 is null and delyn ='N'";
 
-            DataTable dt = new DataTable();
-
-            dt = helper.ExecuteDataTable(query);
+            DataTable dt = helper.ExecuteDataTable(query);
 
             ObservableCollection<string> list = new ObservableCollection<string>();
 
@@ -118,7 +115,6 @@ namespace ValreVio.Applicant.Form
             string value = selected.Row.ItemArray[0].ToString();
             // Columns 0 and 1 are depth 1 and depth 2 codes for the level-3 query.
             string code = selected.Row.ItemArray[1].ToString();
-            string text = e.AddedItems[0].ToString();
 
             SqlHelper helper = SqlHelper.GetInstanceNewApp(true);
             string query =

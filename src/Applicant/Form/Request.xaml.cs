@@ -296,10 +296,9 @@ namespace ValreVio.Applicant.Form
                 jIdx = row["idx"].ToString();
                 category3 = row["job_depth_3"].ToString();
             }
-            string jStep = "";
             // jStep joins the three depth codes with underscores, for example "16_2_5"; it goes
             // into final_interview and is part of the reuse match above.
-            jStep = string.Format("{0}_{1}_{2}", category1, category2, category3);
+            string jStep = string.Format("{0}_{1}_{2}", category1, category2, category3);
 
             // 채용공고 insert
 
@@ -329,23 +328,23 @@ namespace ValreVio.Applicant.Form
                     if (app.personalInfo.isSelected)
                     {
                         string ap_site = "";
-                        string ap_answer_url = "";
-                        string ap_answer_status = "";
+                        string ap_status = "";
+                        string ap_ai_result = "";
                         string ap_personal_q_info = "";
-                        string ap2_name = ""; // 지원자 2
-                        string ap2_phone = ""; // 지원자 2
-                        string ap2_gender = "";
-                        string ap2_age = "";
-                        string ap2_photo = "";
-                        string ap2_career = "";
-                        string ap2_hopeSalary = "";
-                        string ap2_addr = "";
-                        string ap2_schoolName = "";
-                        string ap2_schoolMajor = "";
-                        string ap2_education = "";
-                        string ap2_job1 = "";
-                        string ap2_job2 = "";
-                        string ap2_job3 = "";
+                        string ap_name = "";
+                        string ap_phone = "";
+                        string ap_gender = "";
+                        string ap_age = "";
+                        string ap_photo = "";
+                        string ap_career = "";
+                        string ap_hopeSalary = "";
+                        string ap_addr = "";
+                        string ap_schoolName = "";
+                        string ap_schoolMajor = "";
+                        string ap_education = "";
+                        string ap_job1 = "";
+                        string ap_job2 = "";
+                        string ap_job3 = "";
                         ap_site = app.personalInfo.site;
                         // A template idx of "0" takes the job step as title; every other idx,
                         // including the "1" used for random questions, takes each applicant's own
@@ -363,51 +362,51 @@ namespace ValreVio.Applicant.Form
                         }
 
                         string ap_title = title;
-                        ap2_name = app.personalInfo.name;
-                        ap2_phone = app.personalInfo.phone;
-                        if (ap2_phone.Contains("-"))
+                        ap_name = app.personalInfo.name;
+                        ap_phone = app.personalInfo.phone;
+                        if (ap_phone.Contains("-"))
                         {
-                            ap2_phone = ap2_phone.Replace("-", "");
+                            ap_phone = ap_phone.Replace("-", "");
                         }
 
-                        ap2_gender = app.personalInfo.gender;
-                        ap2_age = app.personalInfo.age.ToString();
-                        ap2_photo = app.personalInfo.photo;
-                        ap2_career = app.personalInfo.intCareer.ToString();
-                        ap2_job1 = app.personalInfo.jobcategory1;
-                        ap2_job2 = app.personalInfo.jobcategory2;
-                        ap2_job3 = app.personalInfo.jobcategory3;
-                        ap2_education = app.personalInfo.schoolGb;
-                        if (ap2_education == null)
+                        ap_gender = app.personalInfo.gender;
+                        ap_age = app.personalInfo.age.ToString();
+                        ap_photo = app.personalInfo.photo;
+                        ap_career = app.personalInfo.intCareer.ToString();
+                        ap_job1 = app.personalInfo.jobcategory1;
+                        ap_job2 = app.personalInfo.jobcategory2;
+                        ap_job3 = app.personalInfo.jobcategory3;
+                        ap_education = app.personalInfo.schoolGb;
+                        if (ap_education == null)
                         {
-                            ap2_education = app.personalInfo.education;
+                            ap_education = app.personalInfo.education;
                         }
 
-                        ap2_addr = app.personalInfo.address;
-                        ap2_schoolName = app.personalInfo.schoolName;
-                        ap2_schoolMajor = app.personalInfo.schoolMajor;
-                        ap2_hopeSalary = app.personalInfo.hopeSalary;
+                        ap_addr = app.personalInfo.address;
+                        ap_schoolName = app.personalInfo.schoolName;
+                        ap_schoolMajor = app.personalInfo.schoolMajor;
+                        ap_hopeSalary = app.personalInfo.hopeSalary;
                         // ap_personal_q_info is site_title_name_phone with dashes taken out of the
                         // phone. It later names the PDF, and DirectApplicantDelete looks for the
                         // direct-entry site text inside it.
-                        ap_personal_q_info = ap_site + "_" + ap_title + "_" + ap2_name + "_" + ap2_phone;
+                        ap_personal_q_info = ap_site + "_" + ap_title + "_" + ap_name + "_" + ap_phone;
                         string ap_orginal_idx = app.personalInfo.idx;
 
                         //인터뷰 결과 상태 추가
                         if (isAi)
                         {
-                            ap_answer_url = "A.I. 면접 요청";
-                            ap_answer_status = "발송전";
+                            ap_status = "A.I. 면접 요청";
+                            ap_ai_result = "발송전";
                         }
                         else
                         {
-                            ap_answer_url = "대면 면접 요청";
-                            ap_answer_status = "해당없음";
+                            ap_status = "대면 면접 요청";
+                            ap_ai_result = "해당없음";
                         }
 
                         string resumeInfo = GetResumeInfo(app);
 
-                        sqlText = "insert into applicant (f_idx,ap_site,ap_title,ap_name,ap_phone,ap_photo, ap_age, ap_gender,ap_career, ap_hopeSalary, ap_school, ap_major, ap_education,ap_address,  ap_status, ap_job_category1, ap_job_category2,  ap_job_category3, ap_jidx, ap_personal_q_info, ap_ai_result, ap_resume_info, c_idx )  values ('" + final_interview_key.ToString() + "', '" + SqlEscape(ap_site) + "','" + SqlEscape(ap_title) + "','" + SqlEscape(ap2_name) + "','" + SqlEscape(ap2_phone) + "', '" + SqlEscape(ap2_photo) + "','" + SqlEscape(ap2_age) + "','" + SqlEscape(ap2_gender) + "','" + SqlEscape(ap2_career) + "','" + SqlEscape(ap2_hopeSalary) + "','" + SqlEscape(ap2_schoolName) + "','" + SqlEscape(ap2_schoolMajor) + "', '" + SqlEscape(ap2_education) + "', '" + SqlEscape(ap2_addr) + "','" + ap_answer_url + "','" + SqlEscape(ap2_job1) + "','" + SqlEscape(ap2_job2) + "','" + SqlEscape(ap2_job3) + "', '" + SqlEscape(jIdx) + "', '" + SqlEscape(ap_personal_q_info) + "', '" + ap_answer_status + "','" + SqlEscape(resumeInfo) + "','" + Data.CompanyID + "'); SELECT LAST_INSERT_ID();";
+                        sqlText = "insert into applicant (f_idx,ap_site,ap_title,ap_name,ap_phone,ap_photo, ap_age, ap_gender,ap_career, ap_hopeSalary, ap_school, ap_major, ap_education,ap_address,  ap_status, ap_job_category1, ap_job_category2,  ap_job_category3, ap_jidx, ap_personal_q_info, ap_ai_result, ap_resume_info, c_idx )  values ('" + final_interview_key.ToString() + "', '" + SqlEscape(ap_site) + "','" + SqlEscape(ap_title) + "','" + SqlEscape(ap_name) + "','" + SqlEscape(ap_phone) + "', '" + SqlEscape(ap_photo) + "','" + SqlEscape(ap_age) + "','" + SqlEscape(ap_gender) + "','" + SqlEscape(ap_career) + "','" + SqlEscape(ap_hopeSalary) + "','" + SqlEscape(ap_schoolName) + "','" + SqlEscape(ap_schoolMajor) + "', '" + SqlEscape(ap_education) + "', '" + SqlEscape(ap_addr) + "','" + ap_status + "','" + SqlEscape(ap_job1) + "','" + SqlEscape(ap_job2) + "','" + SqlEscape(ap_job3) + "', '" + SqlEscape(jIdx) + "', '" + SqlEscape(ap_personal_q_info) + "', '" + ap_ai_result + "','" + SqlEscape(resumeInfo) + "','" + Data.CompanyID + "'); SELECT LAST_INSERT_ID();";
                         sqlInstance = SqlHelper.GetInstance();
                         int applicantKey = sqlInstance.ExecuteScalar(sqlText);
 
@@ -449,9 +448,9 @@ namespace ValreVio.Applicant.Form
             {
                 var job1_depth1 = row["job_depth_1"].ToString();
 
-                var question_local = sql.ExecuteScalar("select  count(*) from iv_question where job_idx in (select idx from iv_job_category where job_depth_1 =" + job1_depth1 + " and job_depth_3 is not null) and delyn ='N'");
+                var questionCount = sql.ExecuteScalar("select  count(*) from iv_question where job_idx in (select idx from iv_job_category where job_depth_1 =" + job1_depth1 + " and job_depth_3 is not null) and delyn ='N'");
 
-                if (question_local == 0)
+                if (questionCount == 0)
                 {
                     // Delete only marks the row; the DefaultView bound below hides deleted rows,
                     // so they never show in the list.
@@ -483,14 +482,10 @@ namespace ValreVio.Applicant.Form
             string key = ((DataRowView)comboBox.Items.GetItemAt(comboBox.SelectedIndex)).Row.ItemArray[0].ToString();
 
             //대분류에 해당되는 모집분야1를 뿌리고 선택 열어줌; 
-            string value = e.AddedItems[0].ToString();
 
             SqlHelper sql = SqlHelper.GetInstanceNewApp(true);
             string sqlText = "select job_depth_1, job_depth_2, job_depth_3,  job_depth_text from iv_job_category where job_depth_1 = " + key + " and job_depth_2 is not null and job_depth_3 is null and delyn ='N'";
-            var jobDataResult2 = new DataTable();
-            {
-                jobDataResult2 = sql.ExecuteDataTable(sqlText);
-            }
+            var jobDataResult2 = sql.ExecuteDataTable(sqlText);
             ObservableCollection<string> TempCategory2 = new ObservableCollection<string>();
 
             foreach (DataRow row in jobDataResult2.Rows)
@@ -500,9 +495,9 @@ namespace ValreVio.Applicant.Form
                 var job2_depth2 = row["job_depth_2"].ToString();// Depth2 값
                 // Middle categories with no undeleted depth-3 question are hidden the same way as
                 // the top level.
-                var question_local = sql.ExecuteScalar("select  count(*) from iv_question where job_idx in (select idx from iv_job_category where job_depth_1 =" + job2_depth1 + " and job_depth_2 =" + job2_depth2 + " and job_depth_3 is not null) and delyn ='N'");
+                var questionCount = sql.ExecuteScalar("select  count(*) from iv_question where job_idx in (select idx from iv_job_category where job_depth_1 =" + job2_depth1 + " and job_depth_2 =" + job2_depth2 + " and job_depth_3 is not null) and delyn ='N'");
 
-                if (question_local == 0)
+                if (questionCount == 0)
                 {
                     row.Delete();
                 }
@@ -533,16 +528,10 @@ namespace ValreVio.Applicant.Form
             string key2 = ((DataRowView)comboBox.Items.GetItemAt(comboBox.SelectedIndex)).Row.ItemArray[1].ToString();
 
             //중분류에 해당되는 모집분야2를 뿌리고 선택 열어줌; 
-            string value = e.AddedItems[0].ToString();
 
             SqlHelper sql = SqlHelper.GetInstanceNewApp(true);
             string sqlText = "select job_depth_1, job_depth_2, job_depth_3, job_depth_text from iv_job_category where job_depth_1 = " + key + " and job_depth_2  = " + key2 + "  and job_depth_3 is not null and delyn ='N'";
-            var jobDataResult3 = new DataTable();
-            {
-
-
-                jobDataResult3 = sql.ExecuteDataTable(sqlText);
-            }
+            var jobDataResult3 = sql.ExecuteDataTable(sqlText);
             ObservableCollection<string> TempCategory3 = new ObservableCollection<string>();
 
             foreach (DataRow row in jobDataResult3.Rows)
@@ -551,9 +540,9 @@ namespace ValreVio.Applicant.Form
                 var job3_depth1 = row["job_depth_1"].ToString();// Depth1 값
                 var job3_depth2 = row["job_depth_2"].ToString();// Depth2 값
                 var job3_depth3 = row["job_depth_3"].ToString();// Depth3 값
-                var question_local = sql.ExecuteScalar("select  count(*) from iv_question where job_idx in (select idx from iv_job_category where job_depth_1 =" + job3_depth1 + " and job_depth_2 =" + job3_depth2 + " and job_depth_3 =" + job3_depth3 + ") and delyn ='N'");
+                var questionCount = sql.ExecuteScalar("select  count(*) from iv_question where job_idx in (select idx from iv_job_category where job_depth_1 =" + job3_depth1 + " and job_depth_2 =" + job3_depth2 + " and job_depth_3 =" + job3_depth3 + ") and delyn ='N'");
 
-                if (question_local == 0)
+                if (questionCount == 0)
                 {
                     row.Delete();
                 }
@@ -591,12 +580,12 @@ namespace ValreVio.Applicant.Form
         }
 
 
-        private void CreateResumeFile(Applicant app, int ap_key, string orgin_personal_idx)
+        private void CreateResumeFile(Applicant app, int ap_key, string personal_q_info)
         {
             Util util = new Util();
 
             string uploadFolder = util.GetFilePath(app.personalInfo.site);
-            String outFileName = util.CheckFileName(orgin_personal_idx + "_" + ap_key.ToString() + ".pdf");
+            String outFileName = util.CheckFileName(personal_q_info + "_" + ap_key.ToString() + ".pdf");
             bool update = false;
             // Direct-entry applicants already have a resume file; it is moved to the new name
             // "<personal_q_info>_<key>.pdf" rather than rendered. File.Copy throws if the new name
@@ -622,9 +611,8 @@ namespace ValreVio.Applicant.Form
                 {
                     if (fileInfo.Exists)
                     {
-                        String localFileFullname = uploadFolder;
                         String uploadUrl = new Common().GetAppConigValue("ResumeUploadServer");
-                        util.UploadFile(uploadUrl, localFileFullname, ap_key.ToString());
+                        util.UploadFile(uploadUrl, uploadFolder, ap_key.ToString());
                     }
                 }
             }
@@ -654,22 +642,21 @@ namespace ValreVio.Applicant.Form
 
             SqlHelper sql = SqlHelper.GetInstance();
             string sqlText = "";
-            string updatefilename = outFileName;
             // The stored ap_personal_q_info becomes the file name without ".pdf", so it now ends
             // with "_<key>".
             string updatepersonalQ = outFileName.Replace(".pdf", "");
             if (update)
             {
-                sqlText = "update applicant set ap_filename = '" + SqlEscape(updatefilename) + "', ap_personal_q_info ='" + SqlEscape(updatepersonalQ) + "'  where ap_idx='" + ap_key.ToString() + "'; ";
+                sqlText = "update applicant set ap_filename = '" + SqlEscape(outFileName) + "', ap_personal_q_info ='" + SqlEscape(updatepersonalQ) + "'  where ap_idx='" + ap_key.ToString() + "'; ";
                 sql.ExecuteNonQuery(sqlText);
             }
         }
 
-        private void DirectApplicantDelete(string ap_direct_idx, int ap_key, string personal_q_idx)
+        private void DirectApplicantDelete(string ap_direct_idx, int ap_key, string personal_q_info)
         {
             // Only direct-entry applicants are removed from applicant_direct and have their local
             // file deleted, matched by their original idx and the company.
-            if (personal_q_idx.Contains("직접입력"))
+            if (personal_q_info.Contains("직접입력"))
             {
                 SqlHelper sql = SqlHelper.GetInstance();
                 String sqlText = "delete from applicant_direct where ap_idx ='" + SqlEscape(ap_direct_idx) + "' and c_idx = '" + Data.CompanyID + "'";
@@ -679,7 +666,7 @@ namespace ValreVio.Applicant.Form
                 string uploadFolder = util.GetFilePath("직접입력");
                 // This rebuilds the same path CreateResumeFile used for direct entry: folder +
                 // personal_q_info + "_" + key + ".pdf", with the same characters turned into '-'.
-                String outFileName = uploadFolder + util.CheckFileName(personal_q_idx + "_" + ap_key.ToString() + ".pdf");
+                String outFileName = uploadFolder + util.CheckFileName(personal_q_info + "_" + ap_key.ToString() + ".pdf");
                 FileInfo fileInfo = new FileInfo(outFileName);
 
                 if (fileInfo.Exists)
@@ -689,10 +676,10 @@ namespace ValreVio.Applicant.Form
             }
         }
 
-        private string GetPersonalQuestions(string personal_q_idx)
+        private string GetPersonalQuestions(string personal_q_info)
         {
             SqlHelper sql = SqlHelper.GetInstance();
-            string sqlText = "select q_idx from question where qt_category  ='user defined' and q_personal_q_info ='" + SqlEscape(personal_q_idx) + "' and c_idx='" + Data.CompanyID + "'";
+            string sqlText = "select q_idx from question where qt_category  ='user defined' and q_personal_q_info ='" + SqlEscape(personal_q_info) + "' and c_idx='" + Data.CompanyID + "'";
             var result = sql.ExecuteDataTable(sqlText);
 
             var result_string = "";
@@ -768,9 +755,8 @@ namespace ValreVio.Applicant.Form
                 return;
             }
             SqlHelper sql = SqlHelper.GetInstance();
-            var text = "";
-            text = "select m_name, m_mobile, m_mail from member where m_id='" + SqlEscape(managerid) + "'; ";
-            DataTable dt = sql.ExecuteDataTable(text);
+            var query = "select m_name, m_mobile, m_mail from member where m_id='" + SqlEscape(managerid) + "'; ";
+            DataTable dt = sql.ExecuteDataTable(query);
             if (dt.Rows.Count > 0)
             {
                 txtManagerPhone.Text = dt.Rows[0]["m_mobile"].ToString();
@@ -789,8 +775,8 @@ namespace ValreVio.Applicant.Form
         {
             txtManager.Items.Clear();
             SqlHelper sqlInstance = SqlHelper.GetInstance();
-            var text = "select m_name as name, m_id as id, m_mobile, m_mail from member where c_idx = " + Data.CompanyID;
-            DataTable dt = sqlInstance.ExecuteDataTable(text);
+            var query = "select m_name as name, m_id as id, m_mobile, m_mail from member where c_idx = " + Data.CompanyID;
+            DataTable dt = sqlInstance.ExecuteDataTable(query);
 
             // Phone and email start from the row whose id matches the logged-in user. The
             // selection, dates and count are set again on every row, so they only happen when the
@@ -842,33 +828,33 @@ namespace ValreVio.Applicant.Form
 
         private void GetInterveiwData(string category = "")
         {
-            var totxtfinalSearchParamtext = "";
+            var searchText = "";
 
-            var text = "select * from interview where  c_idx = '" + Data.CompanyID + "'";
+            var query = "select * from interview where  c_idx = '" + Data.CompanyID + "'";
 
             if (category != "" && category != "전체")
             {
-                text += " and  ic_category='" + SqlEscape(category) + "'";
+                query += " and  ic_category='" + SqlEscape(category) + "'";
             }
             //검색어가 있으면 검색어가 들어간 항목이 먼저 소팅되고 생성일자 순으로 , 검색어가 없으면 그냥 생성일자순으로
-            if (totxtfinalSearchParamtext != "")
+            if (searchText != "")
             {
-                text += " order by  i_title like '%" + SqlEscape(totxtfinalSearchParamtext) + "%' desc, i_date  desc ";
+                query += " order by  i_title like '%" + SqlEscape(searchText) + "%' desc, i_date  desc ";
             }
             else
             {
-                text += " order by  i_date  desc ";
+                query += " order by  i_date  desc ";
             }
 
             SqlHelper sqlInstance = SqlHelper.GetInstance();
-            DataTable dt = sqlInstance.ExecuteDataTable(text);
+            DataTable dt = sqlInstance.ExecuteDataTable(query);
 
             if (dt.Rows.Count == 0)
             {
                 lvInterview.ItemsSource = null;
                 return;
             }
-            List<InterviewData> idList = new List<InterviewData>();
+            List<InterviewData> interviewList = new List<InterviewData>();
             foreach (DataRow row in dt.Rows)
             {
                 InterviewData item = new InterviewData();
@@ -888,21 +874,21 @@ namespace ValreVio.Applicant.Form
                 }
                 item.questionList = qList;
                 item.memo = row["i_memo"].ToString();
-                idList.Add(item);
+                interviewList.Add(item);
             }
 
-            if (totxtfinalSearchParamtext != "")
+            if (searchText != "")
             {
-                if (idList.Count > 0)
+                if (interviewList.Count > 0)
                 {
-                    idList[0].order = 1;
+                    interviewList[0].order = 1;
                 }
             }
-            lvInterview.ItemsSource = idList;
+            lvInterview.ItemsSource = interviewList;
 
-            if (totxtfinalSearchParamtext != "")
+            if (searchText != "")
             {
-                if (idList.Count > 0)
+                if (interviewList.Count > 0)
                 {
                     lvInterview.SelectedIndex = 0;
                 }
@@ -915,7 +901,7 @@ namespace ValreVio.Applicant.Form
             {
                 return;
             }
-            string selectCategory = ((String)cbCategory.SelectedItem).ToString();
+            string selectCategory = cbCategory.SelectedItem.ToString();
             GetInterveiwData(selectCategory);
         }
 
@@ -981,13 +967,13 @@ namespace ValreVio.Applicant.Form
                 // School names are shortened before a prefix or substring match in report_school.
                 // Order matters: the graduate-school suffixes go first, and "대학교대학원" must become
                 // "대" before "대학교" is replaced.
-                string re_schoolname1 = school.Replace("대학원(석사)", "").Replace("대학원(박사)", "")
+                string schoolShortName = school.Replace("대학원(석사)", "").Replace("대학원(박사)", "")
                     .Replace("국립", "")
                     .Replace("대학교대학원", "대")
                     .Replace("대학교", "대")
                     .Replace("대학", "대")
                     .Replace(" ", "");
-                sqlText = "select a1 from report_school where a2 like '" + SqlEscape(re_schoolname1) + "%' or a3 like '%" + SqlEscape(re_schoolname1) + "%';";
+                sqlText = "select a1 from report_school where a2 like '" + SqlEscape(schoolShortName) + "%' or a3 like '%" + SqlEscape(schoolShortName) + "%';";
 
                 schoolUnityGrade = sql.ExecuteReader(sqlText);
 
@@ -1006,8 +992,7 @@ namespace ValreVio.Applicant.Form
 
             // Example: "학교:3/학점:3.5/만점:4.5/경력:2/자격증:1"; with no school info the first three values
             // are empty.
-            string result = "학교:" + schoolUnityGrade + "/학점:" + score + "/만점:" + totalGrade + "/경력:" + career + "/자격증:" + license;
-            return result;
+            return "학교:" + schoolUnityGrade + "/학점:" + score + "/만점:" + totalGrade + "/경력:" + career + "/자격증:" + license;
         }
     }
 }

@@ -15,7 +15,7 @@ namespace ValreVio.Applicant.Form
         /// title bar close), the caller reads this as a cancel; only Send sets it true.
         /// </summary>
         public bool isSend = false;
-        public Send(string title, string manager, string phone, string startD, string endD, string num)
+        public Send(string title, string manager, string phone, string startD, string endD, string applicantCount)
         {
             InitializeComponent();
             txtCompany.Text = getCompanyName(Data.CompanyID);
@@ -26,7 +26,7 @@ namespace ValreVio.Applicant.Form
             txtEndDate.Text = "[" + endD.Substring(0, 16).Replace("-", ".") + "]";
             txtManager.Text = manager;
             txtPhone.Text = phone;
-            txtNotice2.Text = "지원자 " + num + "명";
+            txtNotice2.Text = "지원자 " + applicantCount + "명";
             txtNotice3.Text = "에게 A.I. 비대면 인터뷰 요청 문자를";
         }
         private string getCompanyName(string cidx)

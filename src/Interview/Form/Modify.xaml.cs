@@ -46,7 +46,7 @@ namespace ValreVio.Interview.Form
                 return;
             }
 
-            List<InterviewData> idList = new List<InterviewData>();
+            List<InterviewData> interviewList = new List<InterviewData>();
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 DataRow row = dt.Rows[i];
@@ -74,10 +74,10 @@ namespace ValreVio.Interview.Form
                 }
                 item.questionList = qList;
 
-                idList.Add(item);
+                interviewList.Add(item);
             }
 
-            gridList.ItemsSource = idList;
+            gridList.ItemsSource = interviewList;
         }
 
         /// <summary>
