@@ -118,7 +118,7 @@ namespace ValreVio.Direct.Form
         /// </summary>
         private void GetResumeReport(PersonalInfo pInfo)
         {
-            string queryr = @"SELECT a.ap_idx from applicant_direct as d JOIN applicant as a on d.ap_name = a.ap_name WHERE a.ap_filename LIKE '%" + EscapeSql(pInfo.name) + "_" + EscapeSql(pInfo.phone) + "%'";
+            string apIdxQuery = @"SELECT a.ap_idx from applicant_direct as d JOIN applicant as a on d.ap_name = a.ap_name WHERE a.ap_filename LIKE '%" + EscapeSql(pInfo.name) + "_" + EscapeSql(pInfo.phone) + "%'";
             // Both the viewer and the message are collapsed first, so the previous applicant's
             // state never carries over. If the method returns early, both stay hidden.
             this.txtMessage.Visibility = Visibility.Collapsed;
@@ -127,9 +127,7 @@ namespace ValreVio.Direct.Form
             {
 
                 Util util = new Util();
-                string fileName = "";
-                string fName = util.GetFilePath(pInfo.site);
-                fileName = fName + pInfo.resumeFileName;
+                string fileName = util.GetFilePath(pInfo.site) + pInfo.resumeFileName;
                 // The site folder path is always prepended, so this test sees an empty name only
                 // if both parts are empty. A missing resumeFileName therefore still reaches the
                 // file lookup.
@@ -149,13 +147,13 @@ namespace ValreVio.Direct.Form
                     else
                     {
                         // The fallback suffix is the ap_idx returned by the join on name and file
-                        // pattern. For example, path\x.pdf with prefix 42 becomes path\x_42.pdf.
-                        // The rewritten name is used only when the prefix is non-empty and the
+                        // pattern. For example, path\x.pdf with suffix 42 becomes path\x_42.pdf.
+                        // The rewritten name is used only when the suffix is non-empty and the
                         // file exists.
-                        string prefix = SqlHelper.GetInstance().ExecuteReader(queryr);
-                        fileName = fileName.Replace(".pdf", "_" + prefix + ".pdf");
-                        FileInfo file1 = new FileInfo(fileName);
-                        if (!string.IsNullOrEmpty(prefix) && file1.Exists == true)
+                        string suffix = SqlHelper.GetInstance().ExecuteReader(apIdxQuery);
+                        fileName = fileName.Replace(".pdf", "_" + suffix + ".pdf");
+                        FileInfo suffixedFile = new FileInfo(fileName);
+                        if (!string.IsNullOrEmpty(suffix) && suffixedFile.Exists == true)
                         {
                             this.pdfResume.OpenDocument(fileName);
                             this.pdfResume.Visibility = Visibility.Visible;
@@ -312,9 +310,7 @@ namespace ValreVio.Direct.Form
                 r["view"] = personalInfo.view;
                 personalInfo.resumeFileName = r["resume"].ToString();
 
-                DateTime oDate = DateTime.Parse(r["date"].ToString());
-                var result = oDate.ToString("yyyy/MM/dd HH:mm");
-                personalInfo.applyDate = result;
+                personalInfo.applyDate = DateTime.Parse(r["date"].ToString()).ToString("yyyy/MM/dd HH:mm");
                 personalInfo.status = r["status"].ToString();
                 // This cast throws if the gender column comes back as DBNull or as a non-string
                 // type.
@@ -355,7 +351,7 @@ namespace ValreVio.Direct.Form
             // The grid shows the same PersonalInfo instances that _apList holds. The isSelected
             // flags set through the grid selection are therefore read back from _apList in
             // Request.
-            gridList.ItemsSource = this._apList.Select(ap => ap.personalInfo).Cast<PersonalInfo>().ToList();
+            gridList.ItemsSource = this._apList.Select(ap => ap.personalInfo).ToList();
 
         }
         /// <summary>
@@ -411,7 +407,7 @@ namespace ValreVio.Direct.Form
                     {
                         SqlHelper sqlhelper = SqlHelper.GetInstance();
 
-                        var idx = s.idx.ToString();
+                        var idx = s.idx;
                         // The delete is limited to the current company, so in the all-companies
                         // view rows of other companies are not removed by this statement, and
                         // their resume files are kept and they are not counted as deleted.
@@ -498,11 +494,11 @@ namespace ValreVio.Direct.Form
             {
                 return;
             }
-            var i = gridList.CurrentItem as PersonalInfo;
+            var pInfo = gridList.CurrentItem as PersonalInfo;
             var util = new Util();
-            string fileName = i.resumeFileName;
+            string fileName = pInfo.resumeFileName;
             fileName = util.CheckFileName(fileName);
-            GetResumeReport(i);
+            GetResumeReport(pInfo);
         }
 
         /// <summary>
@@ -899,12 +895,12 @@ namespace ValreVio.Direct.Form
 
         private void btnDownload_Click(object sender, RoutedEventArgs e)
         {
-            var ofd = new System.Windows.Forms.SaveFileDialog();
-            ofd.Filter = "Excel Files|*.xlsx;*.xlsm";
-            ofd.Title = "이력서 샘플을 다른 이름으로 저장해 주세요";
-            ofd.FileName = "sample_new";
+            var sfd = new System.Windows.Forms.SaveFileDialog();
+            sfd.Filter = "Excel Files|*.xlsx;*.xlsm";
+            sfd.Title = "이력서 샘플을 다른 이름으로 저장해 주세요";
+            sfd.FileName = "sample_new";
 
-            if (ofd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            if (sfd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 var url = new ValreVio.Applicant.Common().GetAppConigValue("SampleFile");
 
@@ -913,7 +909,7 @@ namespace ValreVio.Direct.Form
                 {
                     using (var client = new WebClient())
                     {
-                        client.DownloadFile(url, ofd.FileName);
+                        client.DownloadFile(url, sfd.FileName);
                     }
                 }
                 catch (WebException)
@@ -923,15 +919,15 @@ namespace ValreVio.Direct.Form
             }
         }
 
-        private bool IsValidCategory2(string value, string value1)
+        private bool IsValidCategory(string category, string parentCategory)
         {
             SqlHelper sqlhelper = SqlHelper.GetInstance();
 
 
-            var query = @"select jc_category from job_category where jc_step1 in (select jc_step1 from job_category where jc_category =  '" + EscapeSql(value) + "' ) and jc_step2 = 0";
-            var v = sqlhelper.ExecuteReader(query);
+            var query = @"select jc_category from job_category where jc_step1 in (select jc_step1 from job_category where jc_category =  '" + EscapeSql(category) + "' ) and jc_step2 = 0";
+            var topCategory = sqlhelper.ExecuteReader(query);
 
-            if (value1.Equals(v))
+            if (parentCategory.Equals(topCategory))
             {
                 return true;
 
@@ -996,9 +992,9 @@ namespace ValreVio.Direct.Form
                     File.Delete(Path.Combine(resumeDirPath, finename));
                 }
 
-                if (File.Exists(Path.Combine(path)))
+                if (File.Exists(path))
                 {
-                    File.Copy(Path.Combine(path), Path.Combine(resumeDirPath, finename));
+                    File.Copy(path, Path.Combine(resumeDirPath, finename));
                     
                    
                     
@@ -1012,9 +1008,9 @@ namespace ValreVio.Direct.Form
 
 
         }
-        private void CheckDirectory(string originalPath)
+        private void CheckDirectory(string directoryPath)
         {
-            DirectoryInfo di = new DirectoryInfo(originalPath);
+            DirectoryInfo di = new DirectoryInfo(directoryPath);
 
             if (di.Exists == false)
             {
@@ -1030,9 +1026,9 @@ namespace ValreVio.Direct.Form
             SqlHelper sqlhelper = SqlHelper.GetInstance();
 
             var query = @"select count(*) from applicant_direct where ap_title = '" + EscapeSql(title) + "' and ap_name =  '" + EscapeSql(name) + "' and  ap_phone ='" + EscapeSql(phone) + "' ";
-            var v = sqlhelper.ExecuteScalar(query);
+            var count = sqlhelper.ExecuteScalar(query);
 
-            if (v > 0)
+            if (count > 0)
             {
                 return false;
 
@@ -1059,7 +1055,7 @@ namespace ValreVio.Direct.Form
             var cnt = 0;
             if (this._apList != null)
             {
-                cnt = this._apList.AsEnumerable().Where(ap => ap.personalInfo.isSelected == true).Count();
+                cnt = this._apList.Where(ap => ap.personalInfo.isSelected == true).Count();
             }
             else
             {

@@ -93,7 +93,7 @@ namespace ValreVio.Student.Form
             }
         }
 
-        private void GetAIReport(string result, string status)
+        private void GetAIReport(string reportUrl, string status)
         {
             string appName = Process.GetCurrentProcess().ProcessName + ".exe";
 
@@ -105,9 +105,9 @@ namespace ValreVio.Student.Form
             string address = string.Empty;
             string addressPrint = string.Empty;
 
-            if (result != null && result != "발송전")
+            if (reportUrl != null && reportUrl != "발송전")
             {
-                address = result;
+                address = reportUrl;
                 addressPrint = address + "&print=1";
             }
             else
@@ -116,11 +116,11 @@ namespace ValreVio.Student.Form
                 addressPrint = @"https://api.tallerex.example/interview/20/null_resume.php";
             }
 
-            Uri conv = new Uri(address, UriKind.RelativeOrAbsolute);
+            Uri reportUri = new Uri(address, UriKind.RelativeOrAbsolute);
             this.webReport.Visibility = Visibility.Visible;
             this.txtMessageReport.Visibility = Visibility.Hidden;
 
-            Uri convPrint = new Uri(addressPrint, UriKind.RelativeOrAbsolute);
+            Uri printUri = new Uri(addressPrint, UriKind.RelativeOrAbsolute);
             this.webReportPrint.Visibility = Visibility.Visible;
             this.txtMessageReportPrint.Visibility = Visibility.Hidden;
 
@@ -135,11 +135,11 @@ namespace ValreVio.Student.Form
                 this.txtMessageReportPrint.Text = "A.I. 리포트가 분석 불가입니다.";
             }
 
-            if (!conv.IsAbsoluteUri)
+            if (!reportUri.IsAbsoluteUri)
                 return;
 
-            webReport.Source = conv;
-            webReportPrint.Source = convPrint;
+            webReport.Source = reportUri;
+            webReportPrint.Source = printUri;
         }
     }
 }

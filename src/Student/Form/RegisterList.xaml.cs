@@ -176,7 +176,7 @@ namespace ValreVio.Student.Form
                 _apList.Add(ap);
             }
 
-            this.gridList.ItemsSource = _apList.Select(ap => ap.personalInfo).Cast<PersonalInfo>().ToList();
+            this.gridList.ItemsSource = _apList.Select(ap => ap.personalInfo).ToList();
         }
 
         private void gridControl_SelectionChanged(object sender, GridSelectionChangedEventArgs e)

@@ -75,149 +75,149 @@ namespace ValreVio.Student.Form
                 return null;
             }
 
-            DataRow[] roww = null;
-            DataRow[] rr = null;
+            DataRow[] majorRows = null;
+            DataRow[] schoolRows = null;
             foreach (DataRow row in table.Rows)
             {
 
                 
 
-                Student dt = new Student();
+                Student interviewResult = new Student();
 
-                dt.aidx = row["aidx"].ToString();
-                dt.midx = row["midx"].ToString();
-                dt.age = row["age"].ToString();
-                dt.hopeSalary = row["salary"].ToString();
-                dt.gender = row["gender"].ToString();
+                interviewResult.aidx = row["aidx"].ToString();
+                interviewResult.midx = row["midx"].ToString();
+                interviewResult.age = row["age"].ToString();
+                interviewResult.hopeSalary = row["salary"].ToString();
+                interviewResult.gender = row["gender"].ToString();
                 if (row["process"].ToString() == "1")
                 {
-                    dt.ai_result ="발송전"; 
+                    interviewResult.ai_result ="발송전"; 
                 }
                 else if (row["process"].ToString() == "2")
                 {
-                    dt.ai_result = "보기";
-                    dt.ai_reporturl = "https://interview.tallerex.example/linkSchool?midx=" + dt.midx + "&aidx=" + dt.aidx;
+                    interviewResult.ai_result = "보기";
+                    interviewResult.ai_reporturl = "https://interview.tallerex.example/linkSchool?midx=" + interviewResult.midx + "&aidx=" + interviewResult.aidx;
                 }
                 else
                 {
-                    dt.ai_result = "미발행";
+                    interviewResult.ai_result = "미발행";
                 }
 
                 if (row["status"].ToString() == "4")
                 {
-                    dt.status = "A.I. 면접완료";
+                    interviewResult.status = "A.I. 면접완료";
                 }
                 else if(row["status"].ToString() == "5")
                 {
-                    dt.status = "A.I. 분석불가";
+                    interviewResult.status = "A.I. 분석불가";
                 }
 
-                dt.date = row["date"].ToString();
-                dt.name = row["name"].ToString();
-                dt.phone = row["phone"].ToString();
-                dt.schoolNumber = row["schoolNumber"].ToString();
-                dt.photo = row["photo"].ToString();
-                dt.education = row["education"].ToString();
-                dt.school = schoolName;
+                interviewResult.date = row["date"].ToString();
+                interviewResult.name = row["name"].ToString();
+                interviewResult.phone = row["phone"].ToString();
+                interviewResult.schoolNumber = row["schoolNumber"].ToString();
+                interviewResult.photo = row["photo"].ToString();
+                interviewResult.education = row["education"].ToString();
+                interviewResult.school = schoolName;
 
-                string[] split = dt.schoolNumber.Split("/");
+                string[] split = interviewResult.schoolNumber.Split("/");
 
                 if (student.SchoolCode == "")
                 {
-                    rr = universityTable.Select("uni_code = '" + row["school"]?.ToString() + "'");
+                    schoolRows = universityTable.Select("uni_code = '" + row["school"]?.ToString() + "'");
 
-                    if(!string.IsNullOrEmpty(rr[0]["uni_major_code"].ToString()) && !string.IsNullOrEmpty(row["major"].ToString())
-                        && (roww = universityTable.Select("idx = '" + row["major"]?.ToString() + "'")).Length > 0)
+                    if(!string.IsNullOrEmpty(schoolRows[0]["uni_major_code"].ToString()) && !string.IsNullOrEmpty(row["major"].ToString())
+                        && (majorRows = universityTable.Select("idx = '" + row["major"]?.ToString() + "'")).Length > 0)
                     {
-                        dt.major = roww[0]["uni_major"].ToString().Trim();
+                        interviewResult.major = majorRows[0]["uni_major"].ToString().Trim();
                     }
                     else if (split.Length > 1)
                     {
-                        dt.major = split[0] + "학년" + split[1] + "반";
+                        interviewResult.major = split[0] + "학년" + split[1] + "반";
                     }
 
-                    dt.searchMajor = rr[0]["uni_name"].ToString().Trim();
-                    dt.Mmajor = rr[0]["uni_name"].ToString().Trim();
+                    interviewResult.searchMajor = schoolRows[0]["uni_name"].ToString().Trim();
+                    interviewResult.Mmajor = schoolRows[0]["uni_name"].ToString().Trim();
 
                 }
                 else
                 {
                     if (!string.IsNullOrEmpty(row["major"].ToString())
-                        && (roww = schoolTable.Select("idx = '" + row["major"].ToString() + "'")).Length > 0)
+                        && (majorRows = schoolTable.Select("idx = '" + row["major"].ToString() + "'")).Length > 0)
                     {
-                        dt.major = roww[0]["uni_major"].ToString().Trim();
-                        dt.searchMajor = roww[0]["uni_major"].ToString().Trim();
-                        dt.Mmajor = roww[0]["uni_name"].ToString().Trim();
+                        interviewResult.major = majorRows[0]["uni_major"].ToString().Trim();
+                        interviewResult.searchMajor = majorRows[0]["uni_major"].ToString().Trim();
+                        interviewResult.Mmajor = majorRows[0]["uni_name"].ToString().Trim();
                     }
                     else if (split.Length > 1)
                     {
-                        dt.major = split[0] + "학년" + split[1] + "반";
-                        dt.searchMajor = split[0] + "학년" + split[1] + "반";
+                        interviewResult.major = split[0] + "학년" + split[1] + "반";
+                        interviewResult.searchMajor = split[0] + "학년" + split[1] + "반";
                     }
                 }
               
 
-                dt.photo = "https://media.tallerex.example/" + row["photo"].ToString();
+                interviewResult.photo = "https://media.tallerex.example/" + row["photo"].ToString();
 
                 foreach (string item in row["result"].ToString().Replace("{", "").Replace("}", "").Split(','))
                 {
                     // 감성 8개 타입
                     if (item.Contains("activity"))
                     {
-                        dt.activity = GetScore(item, "activity");
+                        interviewResult.activity = GetScore(item, "activity");
                     }
                     else if (item.Contains("alacrity"))
                     {
-                        dt.alacrity = GetScore(item, "alacrity");
+                        interviewResult.alacrity = GetScore(item, "alacrity");
                     }
                     else if (item.Contains("stability"))
                     {
-                        dt.stability = GetScore(item, "stability");
+                        interviewResult.stability = GetScore(item, "stability");
                     }
                     else if (item.Contains("willpower"))
                     {
-                        dt.willpower = GetScore(item, "willpower");
+                        interviewResult.willpower = GetScore(item, "willpower");
                     }
                     else if (item.Contains("attraction"))
                     {
-                        dt.attraction = GetScore(item, "attraction");
+                        interviewResult.attraction = GetScore(item, "attraction");
                     }
                     else if (item.Contains("affirmative"))
                     {
-                        dt.affirmative = GetScore(item, "affirmative");
+                        interviewResult.affirmative = GetScore(item, "affirmative");
                     }
                     else if (item.Contains("reliability"))
                     {
-                        dt.reliability = GetScore(item, "reliability");
+                        interviewResult.reliability = GetScore(item, "reliability");
                     }
                     else if (item.Contains("aggressiveness"))
                     {
-                        dt.aggressiveness = GetScore(item, "aggressiveness");
+                        interviewResult.aggressiveness = GetScore(item, "aggressiveness");
                     }
                     else if (item.Contains("sum"))
                     {
-                        dt.score = Math.Round(Convert.ToDouble(item.Split(':')[1]), 3).ToString();
+                        interviewResult.score = Math.Round(Convert.ToDouble(item.Split(':')[1]), 3).ToString();
                     }
                     else if (item.Contains("grade"))
                     {
-                        dt.grade = item.Split(':')[1].Replace("\"", "");
+                        interviewResult.grade = item.Split(':')[1].Replace("\"", "");
                     }
                 }
 
                 if (row["type"].ToString() == "M")
                 {
-                    dt.kind = "개인면접";
+                    interviewResult.kind = "개인면접";
                 }
                 else if (row["type"].ToString() == "C")
                 {
-                    dt.kind = "기업면접";
+                    interviewResult.kind = "기업면접";
                 }
                 else if (row["type"].ToString() == "A")
                 {
-                    dt.kind = "모의면접";
+                    interviewResult.kind = "모의면접";
                 }
 
-                result.Add(dt);
+                result.Add(interviewResult);
                 
             }
 
@@ -231,7 +231,7 @@ namespace ValreVio.Student.Form
 
             if (val.Split(':').Length == 2)
             {
-                double.TryParse(val.Split(':')[1].ToString().Replace("\"",""), out result);
+                double.TryParse(val.Split(':')[1].Replace("\"",""), out result);
                 result = result / 5;
             }
 

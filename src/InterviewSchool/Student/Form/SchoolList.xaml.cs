@@ -44,18 +44,18 @@ namespace InterviewSchool.Student.Form
 
             if (dt != null && dt.Rows.Count > 0)
             {
-                string searchName = "";
+                string schoolNames = "";
 
                 foreach (DataRow r in dt.Rows)
-                    searchName += "'" + MySqlHelper.EscapeString(r["name"].ToString().Trim()) + "',";
+                    schoolNames += "'" + MySqlHelper.EscapeString(r["name"].ToString().Trim()) + "',";
 
-                if (!string.IsNullOrEmpty(searchName))
-                    searchName = searchName.TrimEnd(',');
+                if (!string.IsNullOrEmpty(schoolNames))
+                    schoolNames = schoolNames.TrimEnd(',');
 
 
-                var sqlHelper2 = ValreVio.SqlHelper.GetInstance();
-                query = $"SELECT m_resigter_date, m_visit_date,m_name FROM member WHERE m_name in ({searchName}) and m_level <3 order by m_idx desc";
-                DataTable dt2 = sqlHelper2.ExecuteDataTable(query);
+                var mainSqlHelper = ValreVio.SqlHelper.GetInstance();
+                query = $"SELECT m_resigter_date, m_visit_date,m_name FROM member WHERE m_name in ({schoolNames}) and m_level <3 order by m_idx desc";
+                DataTable memberTable = mainSqlHelper.ExecuteDataTable(query);
 
                 dt.Columns.Add("select");
                 dt.Columns.Add("count");
@@ -77,14 +77,14 @@ namespace InterviewSchool.Student.Form
                     pi.MSchoolURL = r["url"].ToString().Trim();
                     pi.MJoinStudent = r["mcount"].ToString().Trim();
 
-                    if (dt2.Rows.Count > 0)
+                    if (memberTable.Rows.Count > 0)
                     {
-                        var temp = dt2.Select("m_name = '" + pi.MSchoolName.Replace("'", "''") + "'");
+                        var memberRows = memberTable.Select("m_name = '" + pi.MSchoolName.Replace("'", "''") + "'");
 
-                        if (temp.Length > 0)
+                        if (memberRows.Length > 0)
                         {
-                            pi.MJoinDate = Convert.ToDateTime(temp[0]["m_resigter_date"]).ToString("yyyy.MM.dd");
-                            pi.MLastLogin = Convert.ToDateTime(temp[0]["m_visit_date"]).ToString();
+                            pi.MJoinDate = Convert.ToDateTime(memberRows[0]["m_resigter_date"]).ToString("yyyy.MM.dd");
+                            pi.MLastLogin = Convert.ToDateTime(memberRows[0]["m_visit_date"]).ToString();
                         }
                     }
                     else
@@ -98,7 +98,7 @@ namespace InterviewSchool.Student.Form
                     _apList.Add(ap);
                 }
 
-                gridList.ItemsSource = _apList.Select(item => item.personalInfo).Cast<PersonalInfo>().ToList();
+                gridList.ItemsSource = _apList.Select(item => item.personalInfo).ToList();
             }
         }
 
