@@ -211,12 +211,12 @@ namespace ValreVio
 
                         Encryption encry = new Encryption();
                         SHA256 sha256Hash = SHA256.Create();
-                        byte[] key = new byte[16];
+                        byte[] iv = new byte[16];
 
                         string strData = ps.Substring(2);
                         string strKey = ps.Substring(0, 2);
 
-                        ps = encry.DecryptString(strData, sha256Hash.ComputeHash(Encoding.ASCII.GetBytes(strKey)), key);
+                        ps = encry.DecryptString(strData, sha256Hash.ComputeHash(Encoding.ASCII.GetBytes(strKey)), iv);
                     }
                 }
             }
@@ -245,7 +245,7 @@ namespace ValreVio
         {
             var id = txtID.Text.Trim();
             var pwd = txtPwd.Password.Trim();
-            var pwdDycry = txtPwd.Password.Trim();
+            var plainPwd = txtPwd.Password.Trim();
 
             if (string.IsNullOrEmpty(id) || string.IsNullOrEmpty(pwd)) return;
 
@@ -268,7 +268,7 @@ namespace ValreVio
                 if (cbRemeberLogin.IsChecked == true)
                 {
                     ini.IniWriteValue("하이버프인터뷰 매니저", "ID", id);
-                    ini.IniWriteValue("하이버프인터뷰 매니저", "Password", ProtectPassword(pwdDycry));
+                    ini.IniWriteValue("하이버프인터뷰 매니저", "Password", ProtectPassword(plainPwd));
                 }
                 else
                 {

@@ -245,9 +245,8 @@ namespace ValreVio
         private void btnLogDown_Click(object sender, ItemClickEventArgs e)
         {
             SqlHelper helper = SqlHelper.GetInstance();
-            // The company id is converted to text and escaped before being placed inside the
-            // quoted literal.
-            string sql = "select m_id as 'ID', date as 'Login', logout_date as 'Logout' from  login_log where c_idx='" + MySql.Data.MySqlClient.MySqlHelper.EscapeString(Convert.ToString(Data.CompanyID) ?? "") + "'";
+            // The company id is escaped before being placed inside the quoted literal.
+            string sql = "select m_id as 'ID', date as 'Login', logout_date as 'Logout' from  login_log where c_idx='" + MySql.Data.MySqlClient.MySqlHelper.EscapeString(Data.CompanyID ?? "") + "'";
             DataTable dtResults = helper.ExecuteDataTable(sql);
 
             // With no rows, no file is written and the user is only told there is no data.
@@ -264,14 +263,12 @@ namespace ValreVio
                 if (dr["Login"] != null && dr["Login"].ToString() != "")
                 {
                     DateTime datetime = DateTime.Parse(dr["Login"].ToString());
-                    string format = datetime.ToString("yyyy/MM/dd HH:mm");
-                    dr["Login"] = format;
+                    dr["Login"] = datetime.ToString("yyyy/MM/dd HH:mm");
                 }
                 if (dr["Logout"] != null && dr["Logout"].ToString() != "")
                 {
                     DateTime datetime = DateTime.Parse(dr["Logout"].ToString());
-                    string format = datetime.ToString("yyyy/MM/dd HH:mm");
-                    dr["Logout"] = format;
+                    dr["Logout"] = datetime.ToString("yyyy/MM/dd HH:mm");
                 }
             }
 
@@ -288,21 +285,21 @@ namespace ValreVio
 
                 // 파일 생성
                 FileStream fileStream = new FileStream(strFilePath, FileMode.Create, FileAccess.Write);
-                StreamWriter StreamWriter = new StreamWriter(fileStream, Encoding.UTF8);
+                StreamWriter writer = new StreamWriter(fileStream, Encoding.UTF8);
 
                 // 1 첫번쨰 헤더 라인 쓰기
-                string sFirstLine = string.Join(",", dtResults.Columns.Cast<object>());
-                StreamWriter.WriteLine(sFirstLine);
+                string line = string.Join(",", dtResults.Columns.Cast<object>());
+                writer.WriteLine(line);
 
                 // i : rows(2nd loop)
                 foreach (DataRow dr in dtResults.Rows)
                 {
                     // Values are joined with commas exactly as stored.
-                    sFirstLine = string.Join(",", dr.ItemArray);
-                    StreamWriter.WriteLine(sFirstLine);
+                    line = string.Join(",", dr.ItemArray);
+                    writer.WriteLine(line);
                 }
 
-                StreamWriter.Close();
+                writer.Close();
                 fileStream.Close();
 
                 // On .NET Core UseShellExecute defaults to false, and it must be true to open a

@@ -55,9 +55,7 @@ namespace ValreVio.Login
             SqlHelper sql = SqlHelper.GetInstance();
             string query = "select m_id from member where m_mobile='" + EscapeSql(phone) + "'";
 
-            string result = sql.ExecuteReader(query);
-
-            return result;
+            return sql.ExecuteReader(query);
         }
 
         private void btnNumber_Click(object sender, RoutedEventArgs e)
@@ -108,9 +106,7 @@ namespace ValreVio.Login
 
             string query = "select count(m_idx) from member where m_mobile='" + EscapeSql(phone) + "' ";
 
-            Object obj = sql.ExecuteScalar(query);
-
-            if (Convert.ToInt32(obj) > 0)
+            if (sql.ExecuteScalar(query) > 0)
             {
                 return true;
             }
@@ -121,9 +117,7 @@ namespace ValreVio.Login
 
         private bool IsValidPhone(string phone)
         {
-            bool result = Regex.IsMatch(phone, @"01{1}[016789]{1}-[0-9]{3,4}-[0-9]{4}");
-
-            return result;
+            return Regex.IsMatch(phone, @"01{1}[016789]{1}-[0-9]{3,4}-[0-9]{4}");
         }
 
         private void RequestCertificationNum(string phone)
@@ -155,7 +149,7 @@ namespace ValreVio.Login
             // 인증번호 발송 요청
             using (WebClient client = new WebClient())
             {
-                string text = client.DownloadString(new ValreVio.Applicant.Common().GetAppConigValue("SmsServer") + "?sms=" + encrypted);
+                client.DownloadString(new ValreVio.Applicant.Common().GetAppConigValue("SmsServer") + "?sms=" + encrypted);
                 
             }
 
@@ -184,8 +178,7 @@ namespace ValreVio.Login
 
             totalTime--;
 
-            string txt_time = default(DateTime).AddSeconds(totalTime).ToString("HH:mm:ss");
-            txtTime.Text = txt_time;
+            txtTime.Text = default(DateTime).AddSeconds(totalTime).ToString("HH:mm:ss");
         }
 
         private bool IsMatchPwd(string pwd1, string pwd2)
@@ -204,15 +197,14 @@ namespace ValreVio.Login
             // 영문 필수, 숫자 필수, 특수문자 필수
             // 최소 5자 이상
 
-            String s = pwd;
-            Regex regex1 = new Regex("[a-z]");
-            Regex regex2 = new Regex("[A-Z]");
-            Regex regex3 = new Regex("[0-9]");
-            Regex regex4 = new Regex(@"[~!@\#$%^&*\()\=+|\\/:;?""<>']");
+            Regex regexLower = new Regex("[a-z]");
+            Regex regexUpper = new Regex("[A-Z]");
+            Regex regexDigit = new Regex("[0-9]");
+            Regex regexSpecial = new Regex(@"[~!@\#$%^&*\()\=+|\\/:;?""<>']");
 
-            if (!regex1.IsMatch(s) && !regex2.IsMatch(s))            {                return false;            }
+            if (!regexLower.IsMatch(pwd) && !regexUpper.IsMatch(pwd))            {                return false;            }
 
-            if(!regex3.IsMatch(s) || !regex4.IsMatch(s) || s.Length < 5)
+            if(!regexDigit.IsMatch(pwd) || !regexSpecial.IsMatch(pwd) || pwd.Length < 5)
             {
                 return false;
             }
@@ -269,9 +261,9 @@ namespace ValreVio.Login
             // 비밀번호 변경
             query = "update  member set m_pwd =  '" + EscapeSql(pwd) + "'  where m_mobile = '" + EscapeSql(phone) + "'";
 
-            Int32 rowsAdded = sql.ExecuteNonQuery(query);
+            Int32 rowsUpdated = sql.ExecuteNonQuery(query);
 
-            if(rowsAdded > 0)
+            if(rowsUpdated > 0)
             {
                 WinUIMessageBox.Show("업데이트되었습니다.", "하이버프인터뷰 매니저", MessageBoxButton.OK);
 
@@ -292,15 +284,15 @@ namespace ValreVio.Login
 
         private void btnPhoneNumConfirm_Click(object sender, RoutedEventArgs e)
         {
-            string certificationNumber = txtPhoneConfirm.Text.Trim();
+            string enteredNumber = txtPhoneConfirm.Text.Trim();
 
-            if (certificationNumber == "")
+            if (enteredNumber == "")
             {
                 txtPhoneConfimMessage.Text = "문자로 받은 인증번호를 입력해주세요.";
                 return;
             }            
 
-            if (certificationNum == certificationNumber && totalTime > 0)
+            if (certificationNum == enteredNumber && totalTime > 0)
             {
                 txtPhoneConfimMessage.Text = "인증되었습니다.";
                 timer.Stop();

@@ -392,25 +392,23 @@ namespace ValreVio.Login
         private bool IsValidPwd(string pwd)
         {
 
-            string pw = pwd;
-
-            Regex regex_eng = new Regex(@"[a-z]");
-            Regex regex_eng2 = new Regex(@"[A-Z]");
+            Regex regex_lower = new Regex(@"[a-z]");
+            Regex regex_upper = new Regex(@"[A-Z]");
             Regex regex_Num = new Regex(@"[0-9]");
             Regex regex_spc = new Regex(@"[~!@\#$%^&*\()\=+|\\/:;?""<>']");
 
             // Needs at least one Latin letter of either case, plus a digit, a character from
             // regex_spc, and 5 or more characters. There is no upper length limit, although the
             // message mentions 20.
-            if (!regex_eng.IsMatch(pw) && !regex_eng2.IsMatch(pw))
+            if (!regex_lower.IsMatch(pwd) && !regex_upper.IsMatch(pwd))
             {
                 return false;
             }
             else
             {
-                if (regex_Num.IsMatch(pw) && regex_spc.IsMatch(pw))
+                if (regex_Num.IsMatch(pwd) && regex_spc.IsMatch(pwd))
                 {
-                    if (pw.Length >= 5)
+                    if (pwd.Length >= 5)
                     {
                         return true;
                     }

@@ -76,19 +76,19 @@ namespace ValreVio.Interview.Form
             if (_iData.category != "")
             {
                 txtCategory.Text = _iData.category;
-                // If no row matches, tmpIdx ends equal to the item count, which is past the end of
+                // If no row matches, categoryIndex ends equal to the item count, which is past the end of
                 // the list, and the combo box is left with no selection.
-                int tmpIdx = 0;
+                int categoryIndex = 0;
                 foreach (DataRowView item in cbCategory.Items)
                 {
                     if (item["category"].ToString() == _iData.category)
                     {
                         break;
                     }
-                    tmpIdx++;
+                    categoryIndex++;
                 }
                 
-                cbCategory.SelectedIndex = tmpIdx;
+                cbCategory.SelectedIndex = categoryIndex;
             }
         }
 

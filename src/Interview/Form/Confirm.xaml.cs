@@ -46,7 +46,7 @@ namespace ValreVio.Interview.Form
         {
             string _title = _iData.title;
             // The booleans are stored as the strings "1" and "0".
-            string _oum = (_iData.isOpportunity) ? "1" : "0";
+            string _opportunity = (_iData.isOpportunity) ? "1" : "0";
             string _ai = (_iData.isAI) ? "1" : "0";
             string _category = _iData.category;
             string _memo = _iData.memo;
@@ -65,7 +65,7 @@ namespace ValreVio.Interview.Form
 
 
             // The memo may be empty. An empty question list blocks saving.
-            if (string.IsNullOrEmpty(_title) || string.IsNullOrEmpty(_oum) || string.IsNullOrEmpty(_category) || string.IsNullOrEmpty(_companyIdx) || string.IsNullOrEmpty(_questionList))
+            if (string.IsNullOrEmpty(_title) || string.IsNullOrEmpty(_opportunity) || string.IsNullOrEmpty(_category) || string.IsNullOrEmpty(_companyIdx) || string.IsNullOrEmpty(_questionList))
             {
                 ThemedMessageBox.Show("cylerio 인터뷰", "인터뷰 생성에 필요한 모든 항목을 작성해주세요.", MessageBoxButton.OK);
                 return;
@@ -77,7 +77,7 @@ namespace ValreVio.Interview.Form
             if (!_iData.isEdit)
             {
                 var query = "insert into interview  (i_title,  i_ai, i_opportunity, ic_category, i_question_list, i_memo,  i_writer, c_idx)  " +
-                                         "values('" + EscapeSql(_title) + "','" + _ai + "', '" + _oum + "', '" + EscapeSql(_category) + "', '" + EscapeSql(_questionList) + "', '" + EscapeSql(_memo) + "',  '" + EscapeSql(_user) + "', '" + EscapeSql(_companyIdx) + "')";
+                                         "values('" + EscapeSql(_title) + "','" + _ai + "', '" + _opportunity + "', '" + EscapeSql(_category) + "', '" + EscapeSql(_questionList) + "', '" + EscapeSql(_memo) + "',  '" + EscapeSql(_user) + "', '" + EscapeSql(_companyIdx) + "')";
                 if (dbHelper.ExecuteNonQuery(query) > 0)
                 {
                     ThemedMessageBox.Show(null, "하이버프인터뷰 매니저", "인터뷰가 생성되었습니다. ", MessageBoxButton.OK, null, MessageBoxImage.None, false, MessageBoxOptions.None, WindowStartupLocation.CenterOwner, WindowTitleAlignment.Left, null);
@@ -91,7 +91,7 @@ namespace ValreVio.Interview.Form
                 string nowTime = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 
                 var query = "update interview " +
-                                    "set i_title ='" + EscapeSql(_title) + "', i_ai='" + _ai + "',i_opportunity ='" + _oum + "', ic_category ='" + EscapeSql(_category) + "',i_question_list  ='" + EscapeSql(_questionList) + "',i_memo ='" + EscapeSql(_memo) + "',i_date ='" + nowTime + "', i_writer='" + EscapeSql(_user) + "' ,c_idx = '" + EscapeSql(_companyIdx) + "' " +
+                                    "set i_title ='" + EscapeSql(_title) + "', i_ai='" + _ai + "',i_opportunity ='" + _opportunity + "', ic_category ='" + EscapeSql(_category) + "',i_question_list  ='" + EscapeSql(_questionList) + "',i_memo ='" + EscapeSql(_memo) + "',i_date ='" + nowTime + "', i_writer='" + EscapeSql(_user) + "' ,c_idx = '" + EscapeSql(_companyIdx) + "' " +
                                     "where i_idx ='" + _iData.idx.ToString() + "' ";
                 
                 if (dbHelper.ExecuteNonQuery(query) > 0)
@@ -173,8 +173,8 @@ namespace ValreVio.Interview.Form
         public List<JobCategory> JobCategories { get; set; }
         public JobCategoryModel()
         {
-            JobCategories jobCategory = new JobCategories();
-            JobCategories = jobCategory.GetCategory();
+            JobCategories jobCategories = new JobCategories();
+            JobCategories = jobCategories.GetCategory();
         }
     }
 
@@ -230,9 +230,9 @@ namespace ValreVio.Interview.Form
             // A row that matches none of the three level patterns keeps the parentIndex of the
             // previous row.
             int parentIndex = 0;
-            int idxFirst = 0;
-            int idxSecond = 0;
-            int idxThird = 0;
+            int depth1 = 0;
+            int depth2 = 0;
+            int depth3 = 0;
             string name = "";
 
             // 2. 반복문 끌리면서 데이터 넣어준다
@@ -241,15 +241,15 @@ namespace ValreVio.Interview.Form
                 name = dt.Rows[i]["job_depth_text"].ToString();
                 
                 int idx = Convert.ToInt32(dt.Rows[i]["idx"]);
-                idxFirst = Convert.ToInt32(dt.Rows[i]["job_depth_1"]);
-                idxSecond = Convert.ToInt32(dt.Rows[i]["job_depth_2"]);
-                idxThird = Convert.ToInt32(dt.Rows[i]["job_depth_3"]);
+                depth1 = Convert.ToInt32(dt.Rows[i]["job_depth_1"]);
+                depth2 = Convert.ToInt32(dt.Rows[i]["job_depth_2"]);
+                depth3 = Convert.ToInt32(dt.Rows[i]["job_depth_3"]);
 
                 JobCategory jobCategory = null;
 
                 // Check : 1단계 카테고리라면
                 //  Case: Parent index가 0
-                if (idxFirst > 0 && idxSecond == 0 && idxThird == 0)
+                if (depth1 > 0 && depth2 == 0 && depth3 == 0)
                 {
                     parentIndex = 0;
 
@@ -261,19 +261,19 @@ namespace ValreVio.Interview.Form
                 }
                 // Check : 2단계 카테고리라면
                 // Case : 같은 1단계 값을 가진 1단계 카테고리의 idx를 부모로 찾는다
-                else if(idxFirst > 0 && idxSecond > 0 && idxThird == 0)
+                else if(depth1 > 0 && depth2 > 0 && depth3 == 0)
                 {
                     // Indexing [0] assumes the depth-1 parent row was also loaded; if it was not,
                     // this throws IndexOutOfRangeException.
-                    parentIndex = Convert.ToInt32(dt.Select("job_depth_2 = '0' AND job_depth_3 = '0' and job_depth_1 = " + idxFirst.ToString())[0]["idx"]);
+                    parentIndex = Convert.ToInt32(dt.Select("job_depth_2 = '0' AND job_depth_3 = '0' and job_depth_1 = " + depth1.ToString())[0]["idx"]);
                 }
                 // Check : 3단계 카테고리라면
                 // Case : 같은 1, 2단계 값을 가진 2단계 카테고리의 idx를 부모로 찾는다
-                else if (idxFirst > 0 && idxSecond > 0 && idxThird > 0 )
+                else if (depth1 > 0 && depth2 > 0 && depth3 > 0 )
                 {
                     // The parent is the depth-2 row with the same first and second values. It must
                     // be present, for the same reason as above.
-                    parentIndex = Convert.ToInt32(dt.Select("job_depth_2 = '" + idxSecond.ToString() + "' and job_depth_3 = '0' and job_depth_1 = " + idxFirst.ToString())[0]["idx"]);
+                    parentIndex = Convert.ToInt32(dt.Select("job_depth_2 = '" + depth2.ToString() + "' and job_depth_3 = '0' and job_depth_1 = " + depth1.ToString())[0]["idx"]);
                 }
 
                 jobCategory = new JobCategory(idx, parentIndex, name);
