@@ -190,11 +190,11 @@ namespace ValreVio.Applicant
                 user.fIdx = row["f_idx"].ToString();
                 // The start and end date strings must be at least 10 chars. Substring(2, 8) of
                 // "2023-04-01 .." gives "23-04-01", so the date range reads "23-04-01~23-05-01".
-                string _gIdx = row["start_date"].ToString().Substring(2, 8) + "~" + row["end_date"].ToString().Substring(2, 8);
-                _gIdx = _gIdx.Trim();
+                string dateRange = row["start_date"].ToString().Substring(2, 8) + "~" + row["end_date"].ToString().Substring(2, 8);
+                dateRange = dateRange.Trim();
 
                 
-                user.date = _gIdx;
+                user.date = dateRange;
                 user.startDate = row["start_date"].ToString().Substring(0, 10);
                 user.endDate = row["end_date"].ToString().Substring(0, 10);
 
@@ -268,7 +268,7 @@ namespace ValreVio.Applicant
             // 0.9 after dividing by 5. Anything that does not parse gives 0.
             if (val.Split(':').Length == 2)
             {
-                double.TryParse(val.Split(':')[1].ToString().Replace("\"", ""), out _score);
+                double.TryParse(val.Split(':')[1].Replace("\"", ""), out _score);
                 _score = _score / 5;
 
             }

@@ -27,7 +27,7 @@ namespace ValreVio.Applicant
         /// </summary>
         public List<Applicant> AnalysisTotalYears()
         {
-            int student_num = 0;
+            int applicant_num = 0;
             //totalmonth 순위 분석
 
             foreach (var row in _list)
@@ -55,8 +55,8 @@ namespace ValreVio.Applicant
                             // The raw score is the career length in months, so a longer career
                             // ranks higher.
                             row.careerInfo.totalmonths = row.personalInfo.intCareer;
-                            student_num++;
-                            row.careerInfo.order = student_num;
+                            applicant_num++;
+                            row.careerInfo.order = applicant_num;
                             row.careerInfo.hasInfo = true;
                             row.careerInfo.score = row.careerInfo.totalmonths;
                         }
@@ -66,11 +66,11 @@ namespace ValreVio.Applicant
 
             // Entries without info still take part in the ranking here with score 0, so they count
             // toward the list length used for points below.
-            var sorted_info = _list.Select(ap => ap.careerInfo).Where(ap => ap != null).Cast<CareerInfo>().ToList();
+            var sorted_info = _list.Select(ap => ap.careerInfo).Where(ap => ap != null).ToList();
             sorted_info = sorted_info.OrderByDescending(r => r.score).ToList();
 
             int postion = 1;
-            double flag_score = 0, cur_score = 0;
+            double prev_score = 0, cur_score = 0;
             // Dense ranking over the descending list: equal scores share a position and the next
             // distinct score takes the next number, so scores 30, 30, 12 give positions 1, 1, 2.
             for (int i = 0; i < sorted_info.Count; i++)
@@ -78,17 +78,16 @@ namespace ValreVio.Applicant
                 cur_score = sorted_info[i].score;
                 if (i != 0)
                 {
-                    if (flag_score != cur_score)
+                    if (prev_score != cur_score)
                     {
                         postion++;
                     }
                 }
-                flag_score = sorted_info[i].score;
+                prev_score = sorted_info[i].score;
                 sorted_info[i].order = postion;
             }
 
             int length = sorted_info.Count;
-            var emptyIt = sorted_info.Count(g => !g.hasInfo);
             foreach (var tem in sorted_info)
             {
                 if (tem.hasInfo == true)
@@ -112,13 +111,13 @@ namespace ValreVio.Applicant
         {
             // Unlike the other analyses, no null filter is applied here, so every applicant must
             // already have a careerInfo, for example one created by AnalysisTotalYears.
-            var sorted_info = _list.Select(ap => ap.careerInfo).Cast<CareerInfo>().ToList(); 
+            var sorted_info = _list.Select(ap => ap.careerInfo).ToList(); 
             //workcompany_Position 순위 분석
             foreach (var row in sorted_info)
             {
                 DateTime min = new DateTime();
                 DateTime max = new DateTime();
-                int workcount = 0, workyear = 0, count = 0; 
+                int workcount = 0, workyear = 0, yearSpan = 0; 
                 workcount = row.careerList.Count();
 
                 if (row.careerList.Count == 0) {
@@ -135,17 +134,17 @@ namespace ValreVio.Applicant
                         {
                             // For a current job only the first seven characters are read as the
                             // join date, and the leave date becomes now.
-                            string a = workdata.Substring(0, 7);
-                            tem.joinDate = Convert.ToDateTime(a);
-                            tem.resignDatae =Convert.ToDateTime(DateTime.Now);
+                            string joinText = workdata.Substring(0, 7);
+                            tem.joinDate = Convert.ToDateTime(joinText);
+                            tem.resignDatae =DateTime.Now;
                         }
                         else
                         {
                             // The fixed 17-character cut expects both dates in one short form
                             // separated by a tilde; each half is trimmed before parsing.
-                            string[] a = (workdata.Substring(0, 17)).Split('~');
-                            tem.joinDate = Convert.ToDateTime(a[0].Trim());
-                            tem.resignDatae = Convert.ToDateTime(a[1].Trim());
+                            string[] dates = (workdata.Substring(0, 17)).Split('~');
+                            tem.joinDate = Convert.ToDateTime(dates[0].Trim());
+                            tem.resignDatae = Convert.ToDateTime(dates[1].Trim());
                         }
                     }
                 }
@@ -153,8 +152,8 @@ namespace ValreVio.Applicant
                 max = row.careerList.Max(t => t.resignDatae);
                 // The span counts calendar years only, so work from December of one year to
                 // January of the next gives 1.
-                count = (max.Year - min.Year);
-                if (count == 1)
+                yearSpan = (max.Year - min.Year);
+                if (yearSpan == 1)
                 {
                     row.hasInfo = true;
                     // A value of 2 means no frequent changes; it sorts above 1 and so earns the
@@ -163,7 +162,7 @@ namespace ValreVio.Applicant
                 }
                 else
                 {
-                    if (count == 0) { 
+                    if (yearSpan == 0) { 
                         row.hasInfo = true;
                         row.overChange = 2;
                     }
@@ -171,13 +170,13 @@ namespace ValreVio.Applicant
                     {
                         // Integer division: 3 jobs over 2 years gives 1, which marks frequent
                         // changes, while 1 job over 3 years gives 0.
-                        workyear = workcount / count;
+                        workyear = workcount / yearSpan;
                         if (workyear > 0)
                         {
                             row.hasInfo = true;
                             row.overChange = 1;
                             row.overChangeCount = workcount;
-                            row.overChangeYear = count;
+                            row.overChangeYear = yearSpan;
                         }
                         else
                         {
@@ -193,23 +192,22 @@ namespace ValreVio.Applicant
             sorted_info = sorted_info.OrderByDescending(r => r.score).ToList();
 
             int postion = 1;
-            double flag_score = 0, cur_score = 0;
+            double prev_score = 0, cur_score = 0;
             for (int i = 0; i < sorted_info.Count; i++)
             {
                 cur_score = sorted_info[i].score;
                 if (i != 0)
                 {
-                    if (flag_score != cur_score)
+                    if (prev_score != cur_score)
                     {
                         postion++;
                     }
                 }
-                flag_score = sorted_info[i].score;
+                prev_score = sorted_info[i].score;
                 sorted_info[i].order = postion;
             }
 
             int length = sorted_info.Count;
-            var emptyIt = sorted_info.Count(g => !g.hasInfo);
             foreach (var tem in sorted_info)
             {
                 if (tem.hasInfo == true)
@@ -246,7 +244,7 @@ namespace ValreVio.Applicant
         }
         public List<Applicant> AnalysisTakeOffPeriod()
         {
-            var sorted_info = _list.Select(ap => ap.careerInfo).Where(ap => ap != null).Cast<CareerInfo>().ToList();
+            var sorted_info = _list.Select(ap => ap.careerInfo).Where(ap => ap != null).ToList();
             //workcompany_quitIt
             foreach (var row in sorted_info)
             {
@@ -326,23 +324,22 @@ namespace ValreVio.Applicant
             sorted_info = sorted_info.OrderByDescending(r => r.score).ToList();
 
             int postion = 1;
-            double flag_score = 0, cur_score = 0;
+            double prev_score = 0, cur_score = 0;
             for (int i = 0; i < sorted_info.Count; i++)
             {
                 cur_score = sorted_info[i].score;
                 if (i != 0)
                 {
-                    if (flag_score != cur_score)
+                    if (prev_score != cur_score)
                     {
                         postion++;
                     }
                 }
-                flag_score = sorted_info[i].score;
+                prev_score = sorted_info[i].score;
                 sorted_info[i].order = postion;
             }
 
             int length = sorted_info.Count;
-            var emptyIt = sorted_info.Count(g => !g.hasInfo);
             foreach (var tem in sorted_info)
             {
                 if (tem.hasInfo == true)
@@ -368,11 +365,11 @@ namespace ValreVio.Applicant
         {
             int student_num = 0;
             //workcompany_RankedCompany
-            List<string> bigCom = GetValues(AppDomain.CurrentDomain.BaseDirectory + @"Table\company.csv", 1);
+            List<string> companyList = GetValues(AppDomain.CurrentDomain.BaseDirectory + @"Table\company.csv", 1);
             // Column 1 of the table is matched against names with other characters, and column 2
             // against plain Latin names; a row earlier in a column counts as a higher rank.
-            List<string> smallCom = GetValues(AppDomain.CurrentDomain.BaseDirectory + @"Table\company.csv", 2);
-            var sorted_info = _list.Select(ap => ap.careerInfo).Where(ap => ap != null).Cast<CareerInfo>().ToList();
+            List<string> engCompanyList = GetValues(AppDomain.CurrentDomain.BaseDirectory + @"Table\company.csv", 2);
+            var sorted_info = _list.Select(ap => ap.careerInfo).Where(ap => ap != null).ToList();
 
             foreach (var row in sorted_info)
             {
@@ -388,42 +385,42 @@ namespace ValreVio.Applicant
                         // the second column, all others in the first.
                         if (Regex.IsMatch(compayName, @"^[A-Za-z0-9-]+$"))
                         {
-                            if (smallCom.Contains(compayName))
+                            if (engCompanyList.Contains(compayName))
                             {
                                 // The index of the exact match, not of an earlier row whose name
                                 // contains this one.
-                                student_num = smallCom.IndexOf(compayName);
+                                student_num = engCompanyList.IndexOf(compayName);
                                 if (student_num > -1)
                                 {
                                     // Earlier rows are worth more: in a table of 100 names, the
                                     // first row adds 100 and the last adds 1, summed over every
                                     // ranked former employer.
-                                    int value = smallCom.Count - student_num;
+                                    int value = engCompanyList.Count - student_num;
                                     sumValue = sumValue + value;
                                     row.order = student_num + 1;
                                     workCompany_RankedCompany.Add(tem.company);
                                 }
                                 else
                                 {
-                                    row.order = smallCom.Count + 1;
+                                    row.order = engCompanyList.Count + 1;
                                 }
                             }
                         }
                         else
                         {
-                            if (bigCom.Contains(compayName))
+                            if (companyList.Contains(compayName))
                             {
-                                student_num = bigCom.IndexOf(compayName);
+                                student_num = companyList.IndexOf(compayName);
                                 if (student_num > -1)
                                 {
-                                    int value = bigCom.Count - student_num;
+                                    int value = companyList.Count - student_num;
                                     sumValue = sumValue + value;
                                     row.order = student_num + 1;
                                     workCompany_RankedCompany.Add(tem.company);
                                 }
                                 else
                                 {
-                                    row.order = bigCom.Count + 1;
+                                    row.order = companyList.Count + 1;
                                 }
                             }
                         }
@@ -453,23 +450,22 @@ namespace ValreVio.Applicant
             sorted_info = sorted_info.OrderByDescending(r => r.score).ToList();
 
             int postion = 1;
-            double flag_score = 0, cur_score = 0;
+            double prev_score = 0, cur_score = 0;
             for (int i = 0; i < sorted_info.Count; i++)
             {
                 cur_score = sorted_info[i].score;
                 if (i != 0)
                 {
-                    if (flag_score != cur_score)
+                    if (prev_score != cur_score)
                     {
                         postion++;
                     }
                 }
-                flag_score = sorted_info[i].score;
+                prev_score = sorted_info[i].score;
                 sorted_info[i].order = postion;
             }
 
             int length = sorted_info.Count;
-            var emptyIt = sorted_info.Count(g => !g.hasInfo);
             foreach (var tem in sorted_info)
             {
                 if (tem.hasInfo == true)

@@ -26,19 +26,15 @@ namespace ValreVio.Applicant
 
 
             //일반 자격증률 분석
-            List<LicenseInfo> license = _list.Select(ap => ap.licenseInfo).Where(ap => ap != null).Cast<LicenseInfo>().ToList();
+            List<LicenseInfo> license = _list.Select(ap => ap.licenseInfo).Where(ap => ap != null).ToList();
             foreach (var r in license)
             {
                 if (r != null)
                 {
-                    List<License> list1 = r.licenseList;
-                    var           x1    = list1.Where(x => x.kind == "자격증/면허증").ToList();
-                    r.generalLicenseList = x1; //일반 자격증
+                    r.generalLicenseList = r.licenseList.Where(x => x.kind == "자격증/면허증").ToList(); //일반 자격증
 
 
-                    List<License> list12 = r.licenseList;
-                    var           x2     = list12.Where(x => x.kind == "어학시험").ToList();
-                    r.languageLicenseList = x2; //어학시험
+                    r.languageLicenseList = r.licenseList.Where(x => x.kind == "어학시험").ToList(); //어학시험
                 }
             }
 
@@ -48,13 +44,13 @@ namespace ValreVio.Applicant
         //일반 자격증률
         public List<Applicant> AnalysisGeneralLisence()
         {
-            List<LicenseInfo> license = _list.Select(ap => ap.licenseInfo).Where(ap => ap != null).Cast<LicenseInfo>().ToList();
+            List<LicenseInfo> license = _list.Select(ap => ap.licenseInfo).Where(ap => ap != null).ToList();
             
             foreach (var r in license)
             {
                 // Raw score is the number of general licenses. hasLicenseInfo is set for everyone
                 // here, so every entry gets points below, including those with no licenses.
-                r.licenseCount = Convert.ToInt32(r.generalLicenseList.Count);
+                r.licenseCount = r.generalLicenseList.Count;
                 r.hasLicenseInfo = true;
                 r.score = r.licenseCount;
             }
@@ -110,13 +106,13 @@ namespace ValreVio.Applicant
         public List<Applicant> AnalysisLanguageLisence()
 
         {
-            var a = 0;
-            List<LicenseInfo> license = _list.Select(ap => ap.licenseInfo).Where(ap => ap != null).Cast<LicenseInfo>().ToList();
+            var processedCount = 0;
+            List<LicenseInfo> license = _list.Select(ap => ap.licenseInfo).Where(ap => ap != null).ToList();
 
             // Table columns are 0 for the test name, 1 for a "min~max" score range and 2 for
             // points. Rows are matched across columns by position.
             var languageList   = GetValues(AppDomain.CurrentDomain.BaseDirectory + "Table\\language_license.csv", 0);
-            var categoryList = GetValues(AppDomain.CurrentDomain.BaseDirectory + "Table\\language_license.csv", 1);
+            var scoreRangeList = GetValues(AppDomain.CurrentDomain.BaseDirectory + "Table\\language_license.csv", 1);
             var scoreList  = GetValues(AppDomain.CurrentDomain.BaseDirectory + "Table\\language_license.csv", 2);
 
 
@@ -134,52 +130,52 @@ namespace ValreVio.Applicant
                 else
                 {
 
-                    var v = 0;
+                    var languagePoints = 0;
                     foreach (var s in r.languageLicenseList)
                     {
-                        var t = s.name;
-                        var u = 0d;
-                        var w = s.result;
-                        if (w.Contains("점"))
+                        var testName = s.name;
+                        var testScore = 0d;
+                        var resultText = s.result;
+                        if (resultText.Contains("점"))
                         {
                             // Keeps only the digits and the decimal point before the last '점', so
                             // "850점" becomes 850 and "7.5점" 7.5. A result without '점' or without
                             // digits is treated as 0.
-                            double.TryParse(Regex.Replace(w.Substring(0, w.LastIndexOf('점')), "[^0-9.]", ""), out u);
+                            double.TryParse(Regex.Replace(resultText.Substring(0, resultText.LastIndexOf('점')), "[^0-9.]", ""), out testScore);
                         }
 
                         for (var k = 0; k < languageList.Count; k++)
                         {
-                            if (t == languageList[k])
+                            if (testName == languageList[k])
                             {
-                                var sstr = categoryList[k];
+                                var scoreRange = scoreRangeList[k];
                                 var min = 0;
                                 var max = 0;
                                 // Range bounds that are not all digits stay 0.
-                                if (sstr != "" && sstr.Contains('~'))
+                                if (scoreRange != "" && scoreRange.Contains('~'))
                                 {
-                                    var sstrs = sstr.Split('~');
-                                    if (sstrs[0].All(char.IsDigit))
-                                        min   = int.Parse(sstrs[0].Trim());
-                                    if (sstrs[1].All(char.IsDigit))
-                                        max   = int.Parse(sstrs[1].Trim());
-                                    if (min <= u && u <= max && scoreList[k].All(char.IsDigit))
+                                    var rangeBounds = scoreRange.Split('~');
+                                    if (rangeBounds[0].All(char.IsDigit))
+                                        min   = int.Parse(rangeBounds[0].Trim());
+                                    if (rangeBounds[1].All(char.IsDigit))
+                                        max   = int.Parse(rangeBounds[1].Trim());
+                                    if (min <= testScore && testScore <= max && scoreList[k].All(char.IsDigit))
                                     {
-                                        var b = int.Parse(scoreList[k].Trim());
-                                        v           += b;
+                                        var points = int.Parse(scoreList[k].Trim());
+                                        languagePoints += points;
                                     }
                                 }
                             }
                         }
 
                         // Holds the points summed over the tests so far.
-                        r.lanScore = v;
+                        r.lanScore = languagePoints;
                     }
 
                     // This numbering follows processing order and is replaced by the ranking
                     // below.
-                    a++;
-                    r.order = a;
+                    processedCount++;
+                    r.order = processedCount;
 
                     r.hasLicenseInfo = true;
                     r.score        = r.lanScore;
@@ -235,18 +231,18 @@ namespace ValreVio.Applicant
             // several entries, and the same entry counts again for each license that contains it.
             var priorityList        = GetValues(AppDomain.CurrentDomain.BaseDirectory + "Table\\priority_license.csv", 1);
             string l_name;
-            var rank = 0;
+            var provisionalOrder = 0;
             List<LicenseInfo> license =
-                _list.Select(ap => ap.licenseInfo).Where(ap => ap != null).Cast<LicenseInfo>().ToList();
+                _list.Select(ap => ap.licenseInfo).Where(ap => ap != null).ToList();
             
 
             foreach (var r in license)
             {
                 // This provisional order is replaced by the ranking below.
-                rank++;
-                r.order = rank;
+                provisionalOrder++;
+                r.order = provisionalOrder;
                 r.score   = 0;
-                var temp = new List<string>();
+                var matchedLicenses = new List<string>();
                 // licenseCount is set only by AnalysisGeneralLisence, so that method must run
                 // first for this check to mean anything.
                 if (r.licenseCount == 0)
@@ -262,27 +258,27 @@ namespace ValreVio.Applicant
                         {
                             if (l_name.Contains(p))
                             {
-                                temp.Add(p);
+                                matchedLicenses.Add(p);
                             }
                         }
                     }
 
-                    if (temp.Count == 0)
+                    if (matchedLicenses.Count == 0)
                     {
                         r.score = 0;
                     }
                     else
                     {
-                        r.score = temp.Count;
+                        r.score = matchedLicenses.Count;
                     }
 
-                    r.plicenseList = temp;
+                    r.plicenseList = matchedLicenses;
                 }
             }
 
             //순위설정
             license    = license.OrderByDescending(r => r.score).ToList();
-            var rank2   = 1;
+            var rank   = 1;
             var before = 0d;
             var now    = 0d;
             for (var i = 0; i < license.Count; i++)
@@ -290,11 +286,11 @@ namespace ValreVio.Applicant
                 now = license[i].score;
                 if (i != 0 && before != now)
                 {
-                    rank2++;
+                    rank++;
                 }
 
                 before            = license[i].score;
-                license[i].order = rank2;
+                license[i].order = rank;
             }
 
             //배점설정
@@ -330,12 +326,12 @@ namespace ValreVio.Applicant
             var suitabilityList        = GetValues(AppDomain.CurrentDomain.BaseDirectory + "Table\\suitability_license.csv", 1);
             string l_name;
             List<LicenseInfo> license =
-                _list.Select(ap => ap.licenseInfo).Where(ap => ap != null).Cast<LicenseInfo>().ToList();
+                _list.Select(ap => ap.licenseInfo).Where(ap => ap != null).ToList();
             
 
             foreach (var r in license)
             {
-                var temp = new List<string>();
+                var matchedLicenses = new List<string>();
 
                 if (r.licenseCount == 0)
                 {
@@ -353,33 +349,33 @@ namespace ValreVio.Applicant
                         
                         for (int k = 0; k < suitabilityList.Count; k++)
                         {
-                            // The temp check keeps one table license from being counted twice for
+                            // The matchedLicenses check keeps one table license from being counted twice for
                             // the same applicant.
-                            if (l_name.Trim() == suitabilityList[k].Trim() &&  forBizList[k] == selectedResult && !temp.Contains(suitabilityList[k]))
+                            if (l_name.Trim() == suitabilityList[k].Trim() &&  forBizList[k] == selectedResult && !matchedLicenses.Contains(suitabilityList[k]))
                             {
-                                temp.Add(suitabilityList[k]);
+                                matchedLicenses.Add(suitabilityList[k]);
                             }
                         }
                     }
 
-                    if (temp.Count == 0)
+                    if (matchedLicenses.Count == 0)
                     {
                         r.score = 0;
 
                     }
                     else
                     {
-                        r.score = temp.Count;
+                        r.score = matchedLicenses.Count;
 
                     }
 
-                    r.plicenseList = temp;
+                    r.plicenseList = matchedLicenses;
                 }
             }
 
             //순위설정
             license    = license.OrderByDescending(r => r.score).ToList();
-            var rank2   = 1;
+            var rank   = 1;
             var before = 0d;
             var now    = 0d;
             for (var i = 0; i < license.Count; i++)
@@ -387,11 +383,11 @@ namespace ValreVio.Applicant
                 now = license[i].score;
                 if (i != 0 && before != now)
                 {
-                    rank2++;
+                    rank++;
                 }
 
                 before            = license[i].score;
-                license[i].order = rank2;
+                license[i].order = rank;
             }
 
             //배점설정
@@ -424,19 +420,19 @@ namespace ValreVio.Applicant
         private List<string> GetValues(string path, int idx)
         {
             using var reader    = new StreamReader(File.OpenRead(path));
-            var arrayList = new List<string>();
+            var values = new List<string>();
 
             while (!reader.EndOfStream)
             {
-                var line = reader.ReadLine().Split(',');
+                var fields = reader.ReadLine().Split(',');
 
-                if (line.Length > idx)
+                if (fields.Length > idx)
                 {
-                    arrayList.Add(line[idx].Trim());
+                    values.Add(fields[idx].Trim());
                 }
             }
 
-            return arrayList;
+            return values;
         }
     }
 }

@@ -25,7 +25,7 @@ namespace ValreVio.Applicant
         public List<Applicant> AnalysisSchoolGrade()
         {
             double _grade, _total;
-            List<SchoolInfo> schoolInfo = _list.Select(ap => ap.schoolInfo).Where(ap => ap != null).Cast<SchoolInfo>().ToList();
+            List<SchoolInfo> schoolInfo = _list.Select(ap => ap.schoolInfo).Where(ap => ap != null).ToList();
             // grade.csv columns 0–2 hold grade text for the 4.0, 4.3 and 4.5 scales, and column 3
             // holds points, matched by row position.
             var gradeList4   = GetValues(AppDomain.CurrentDomain.BaseDirectory + "Table\\grade.csv", 0);
@@ -133,7 +133,7 @@ namespace ValreVio.Applicant
             var univList = GetValues(AppDomain.CurrentDomain.BaseDirectory + "Table\\school.csv", 1);
             var engUnivList = GetValues(AppDomain.CurrentDomain.BaseDirectory + "Table\\school.csv", 2);
 
-            List<SchoolInfo> schoolInfo = _list.Select(ap => ap.schoolInfo).Where(ap => ap != null).Cast<SchoolInfo>().ToList();
+            List<SchoolInfo> schoolInfo = _list.Select(ap => ap.schoolInfo).Where(ap => ap != null).ToList();
 
             foreach (var r in schoolInfo)
             {
@@ -180,9 +180,8 @@ namespace ValreVio.Applicant
                         school = school.Split('(')[0];
                     }
 
-                    string engSchool = school;
                     //학교표기 통일
-                    engSchool = school.Replace("대학교", "").Replace("대학", "").Replace(" ", "");
+                    string engSchool = school.Replace("대학교", "").Replace("대학", "").Replace(" ", "");
 
                     // Names made only of Latin letters, digits or hyphens are looked up in the
                     // English column.
@@ -302,9 +301,8 @@ namespace ValreVio.Applicant
             // different kinds with equal order share a rank.
             schoolInfo = schoolInfo.OrderBy(r => r.kind).ThenBy(r => r.order).ToList();
             var rank   = 1;
-            var old = rank;
-            var before = old;
-            var now = old;
+            var before = rank;
+            var now = rank;
             for (int i = 0; i < schoolInfo.Count; i++)
             {
                 now = schoolInfo[i].order;
@@ -345,19 +343,19 @@ namespace ValreVio.Applicant
         private List<string> GetValues(string path, int idx)
         {
             using var reader    = new StreamReader(File.OpenRead(path));
-            var arrayList = new List<string>();
+            var values = new List<string>();
 
             while (!reader.EndOfStream)
             {
-                var line = reader.ReadLine().Split(',');
+                var fields = reader.ReadLine().Split(',');
 
-                if (line.Length > idx)
+                if (fields.Length > idx)
                 {
-                    arrayList.Add(line[idx].Trim());
+                    values.Add(fields[idx].Trim());
                 }
             }
 
-            return arrayList;
+            return values;
         }
     }
 }

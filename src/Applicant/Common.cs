@@ -34,7 +34,7 @@ namespace ValreVio.Applicant
             if (ConfigurationManager.AppSettings[key] == null)
                 return "";
 
-            return ConfigurationManager.AppSettings[key].ToString();
+            return ConfigurationManager.AppSettings[key];
         }
 
         public string CheckFileName(string fileName)
