@@ -1,5 +1,5 @@
 -- ValreVio schema for MariaDB 10.11: MAIN = valrevio, APP = valrevio_app.
--- Column types follow ../shared/SQL_INVENTORY.md. Safe to load more than once.
+-- Safe to load more than once.
 -- sql_mode: the 10.11 default (no ONLY_FULL_GROUP_BY, no NO_BACKSLASH_ESCAPES);
 -- db/setup.sh also sets it globally.
 

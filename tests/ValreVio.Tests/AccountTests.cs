@@ -16,7 +16,7 @@ namespace ValreVio.Tests
         // What Account.Login(id, pwd) does with the member row, up to its "pwd == ps" check.
         private static string StoredPassword(string id, out string companyId)
         {
-            // Account's own query (given SQL)
+            // Account's own query
             string query = "select c_idx, m_pwd from member where m_id='" + MySqlHelper.EscapeString(id) + "'  and m_level = 1";
             companyId = "";
             string ps = "";
