@@ -215,7 +215,7 @@ namespace ValreVio.Applicant
                 user.hopeSalary = row["hopeSalary"].ToString();
                 user.interviewTitle = row["title"].ToString();
                 user.jobTitle = row["job_title"].ToString();
-                user.personal_q_idx = row["personal_q_info"].ToString();
+                user.personal_q_info = row["personal_q_info"].ToString();
                 user.fileName = row["ap_filename"].ToString();
 
                 
@@ -319,7 +319,7 @@ namespace ValreVio.Applicant
         public string manager { get; set; }
 
         // 인터뷰 개인정보질문. personal_q_info
-        public string personal_q_idx { get; set; }
+        public string personal_q_info { get; set; }
         public string personalQuestion1 { get; set; }
         public string personalQuestion2 { get; set; }
         public string personalQuestion3 { get; set; }
